@@ -1,0 +1,33 @@
+using MIVEFEN.Connectivity.Internal;
+
+/// <summary>
+/// Register and Deregister do nothing on iOS.
+/// </summary>
+public class ConnectivitySetterIos : IConnectivity {
+
+	public void Init() {
+		ConnectivityIos.init();
+	}
+	
+	public bool IsConnected() {
+		return ConnectivityIos.isConnected();
+	}
+	
+	public bool IsConnectedWifi() {
+		return ConnectivityIos.isConnectedWifi();
+	}
+	
+	public bool IsConnectedMobile() {
+		return ConnectivityIos.isConnectedMobile();
+	}
+	
+	public bool IsConnectedFast() {
+		return ConnectivityIos.isConnectedFast();
+	}
+
+	public void Register() {
+	}
+
+	public void Deregister() {
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameDataViewer : MonoBehaviour
+{
+    public GameData data;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MIVEFEN.Helpers
+{
+    public class TestValueSampling : MonoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ObjectMover : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerCarViewer : MonoBehaviour
+{
+	public PlayerCar playerCar;
+}
