@@ -1,5 +1,3 @@
-using MIVEFEN.Integration;
-using MIVEFEN.Menu1;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using Boats.TinyGarage;
-using DragRacingV1;
 using UnityEngine;
 
 /// <summary>

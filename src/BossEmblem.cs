@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Lazily created shared holder for emblem objects, five slots of each kind; tier indexes must be 0

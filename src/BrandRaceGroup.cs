@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 [Serializable]
 public class BrandRaceGroup : ProgressableRaceGroup<BrandRaceData>

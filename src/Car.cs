@@ -227,7 +227,7 @@ public class Car : MonoBehaviour, ISampleValueBool, ISampleValueFloat
         this.gearShifts = new ShiftType?[gears.Length];
 
         if (loggingEnabled) {
-            this.Log(this.GetTag() + "Speed = " + stats.speed);
+            this.Log(this.GetTag() + "Speed = " + speed);
         }
 
         NitroMaxTime = stats.nitroTime;

@@ -33,7 +33,7 @@ public class CarFlare : MonoBehaviour {
 
         layerMaskInt = (int)layerMask;
 
-        this.StartCoroutine(Check);
+        this.StartCoroutine(Check());
     }
 
     private IEnumerator Check() {

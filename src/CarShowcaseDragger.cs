@@ -1,5 +1,4 @@
 using UnityEngine;
-using Hydrogen.UI;
 
 public class CarShowcaseDragger : Touchable
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using MIVEFEN.ExtendedInput.Navigation;
 
 public class ControlerWatchdog : MonoBehaviour {

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 /// <summary>

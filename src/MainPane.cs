@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
-using Metaps;
 using LitJson;
 
 /// <summary>

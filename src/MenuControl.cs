@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.OmnibusFramework.Scripts.Entities;
-using Assets.OmnibusFramework.Scripts.Social.Structures;
-using Menu.CarShowcase.Steps;
 using Menu.PlayerInfo;
-using Tutorial;
 using UnityEngine;
 
 /// <summary>
@@ -718,7 +714,7 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 
     public void EscapeButtonAction ()
 	{
-		if (MenuControl.InputEnabled && !Tutorial.TutorialManager.Instance.IsActionRestricted("escape")) {
+		if (MenuControl.InputEnabled && !TutorialManager.Instance.IsActionRestricted("escape")) {
 			GoBack ();
 	    }
     }

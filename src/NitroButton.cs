@@ -88,7 +88,7 @@ public class NitroButton : MultiTouchButton  {
         this.car = car;
     }
 
-    public virtual void NaviAccept() {
+    public override void NaviAccept() {
         // A pad accept acts as a full tap.
         OnTouchDown(Vector2.zero);
         OnTouchUp(Vector2.zero);

@@ -306,11 +306,11 @@ public class PlayerCar
 		this.Save();
     }
 
-	public bool IsUpgradeBeingDelivered(UpgradeType upgradeType, int level) {
+	public bool IsUpgradeBeingDelivered(UpgradeType upgradeType, int level = 0) {
 		return upgradeStatuses[upgradeType].DeliverySeconds > 0;
 	}
 
-	public int UpgradeDeliverySeconds(UpgradeType upgradeType, int level) {
+	public int UpgradeDeliverySeconds(UpgradeType upgradeType, int level = 0) {
 		return upgradeStatuses[upgradeType].DeliverySeconds;
 	}
 

@@ -11,7 +11,7 @@ public class PopupButtonParams
     public string               labelId;
     public bool                 closeOnPress;
 
-    public PopupButtonParams( PopupButton.Variant variant, Action action, bool closeOnPress, string labelId )
+    public PopupButtonParams( PopupButton.Variant variant, Action action, bool closeOnPress = true, string labelId = "popup_ok" )
     {
         this.variant        = variant;
         this.action         = action;

@@ -2,7 +2,6 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 using DG.Tweening;
-using Fabric.Answers;
 
 public class PopupLevel : MonoBehaviour, IEscapeBackable
 {

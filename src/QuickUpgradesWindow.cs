@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using UnityEngine.UI;
 
 /// <summary>
 /// Lets the player switch between already unlocked upgrade levels before a race, shows the
@@ -104,7 +103,7 @@ public class QuickUpgradesWindow : Window, IEscapeBackable
             dots[i].SetPositionY(GetItem(upgradeOrder[i], used).transform.position.y);
         }
         CarParams carParams = currentCar.GetParams();
-        StatParam stats = carParams.Stats;
+        StatGroup stats = carParams.Stats;
         statGroup.Set(stats);
         int rating = carParams.Rating;
         statGroup.SetRating(rating);

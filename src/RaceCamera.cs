@@ -73,7 +73,7 @@ public class RaceCamera : MonoBehaviour {
 		
 		playerCar = player.GetComponent<Car>();
 		
-		this.StartCoroutine(AnimateRandomFOVs);
+		this.StartCoroutine(AnimateRandomFOVs());
 
 		if (!root) root = transform;
 	}

@@ -107,13 +107,13 @@ public class RaceInfoBar : MonoBehaviour {
 				}
 			} else {
 				raceCooldownDisplay.SetActive(false);
-				CancelInvoke(Refresh);
+				this.CancelInvoke(Refresh);
 
 				raceButton.SetEnabled(true);
 			}
 		} else {
 			raceCooldownDisplay.SetActive(false);
-			CancelInvoke(Refresh);
+			this.CancelInvoke(Refresh);
 
 			raceButton.SetEnabled(true);
 		}

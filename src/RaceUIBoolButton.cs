@@ -68,12 +68,12 @@ public class RaceUIBoolButton : MultiTouchable
 		gameObject.SetActive(active);
 	}
 
-	public virtual void NaviSelect()
+	public override void NaviSelect()
 	{
 		selected = true;
 	}
 
-	public virtual void NaviDeselect()
+	public override void NaviDeselect()
 	{
 		selected = false;
 	}

@@ -112,6 +112,14 @@ public partial class RatingDisplay : MonoBehaviour
 		toDisplay.SetText(newRating.ToString());
 	}
 
+	private void Animate(int ratingFrom, int ratingTo)
+	{
+		if (seq != null) seq.Kill();
+		valueDisplay.SetText(ratingFrom.ToString());
+		seq = DOTween.Sequence();
+		seq.Append(DOTween.To(UpdateDisplayedRating, ratingFrom, ratingTo, 1f));
+	}
+
 	/// <summary>
 	/// Rounds to the nearest integer, so a mid-tween value of 87.6 shows as 88.
 	/// </summary>

@@ -92,7 +92,7 @@ public class ShiftButton : MultiTouchButton
 	/// <summary>
 	/// Navigation accept does a full press and release in one call.
 	/// </summary>
-	public virtual void NaviAccept()
+	public override void NaviAccept()
 	{
 		OnTouchDown(Vector2.zero);
 		OnTouchUp(Vector2.zero);

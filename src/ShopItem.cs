@@ -37,9 +37,9 @@ public class ShopItem : MonoBehaviour
 		string text = null;
 		int num = 0;
 		int num2 = 0;
-		// Direct items pay out cash, and every other type pays premium currency. The free bonus
+		// Cash items pay out cash, and every other type pays premium currency. The free bonus
 		// uses the same currency as the main amount.
-		if (item.type == ShopData.ItemType.direct)
+		if (item.type == CurrencyType.Cash)
 		{
 			text = "[cash]";
 			num = item.amount.Cash;

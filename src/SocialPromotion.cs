@@ -770,7 +770,7 @@ public class SocialPromotion : MonoBehaviour
         string message = "raz dawa trzy";
 
         commentDialog.SetActive(false);
-        SocialMedia.instance.ShareToTbull(appId, message);
+        SocialMedia.instance.ShareToObratia(appId, message);
     }
 
     void NameConfirmed()
@@ -870,7 +870,7 @@ public class SocialPromotion : MonoBehaviour
 
     void ReqCode()
     {
-        SocialMedia.instance.CreateRequest(SocialMedia.RequestType.Send, SocialMedia.RewardType.RewardKeyCode, active: true);
+        SocialMedia.instance.CreateRequest(SocialMedia.RequestType.Send, SocialMedia.RewardType.RewardKeyCode, userOwned: true);
     }
 
     public void ShareCode()

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using MIVEFEN.Integration;
-using MeltaFen.Util;
 
 namespace MIVEFEN.Helpers
 {

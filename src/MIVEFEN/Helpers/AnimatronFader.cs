@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using MIVEFEN.Integration;
 
 namespace MIVEFEN.Helpers
 {

@@ -1,4 +1,3 @@
-using MIVEFEN.Integration;
 using UnityEngine;
 
 namespace MIVEFEN.Helpers

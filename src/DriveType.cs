@@ -1,0 +1,9 @@
+/// <summary>
+/// Car drive layout, saved by name in gamedata.
+/// </summary>
+public enum DriveType
+{
+	RWD,
+	FWD,
+	AWD
+}

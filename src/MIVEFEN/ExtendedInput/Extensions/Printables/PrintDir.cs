@@ -1,0 +1,8 @@
+namespace MIVEFEN.ExtendedInput.Extensions.Printables
+{
+    public enum PrintDir
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Stage of a race.
+/// </summary>
+public enum RaceState
+{
+	NotStarted,
+	Started,
+	Finished
+}

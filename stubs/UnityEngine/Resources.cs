@@ -1,0 +1,52 @@
+// Stand-in for UnityEngine.Resources and TextAsset: data files from Assets/Resources, blank placeholders for missing art and prefabs.
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public byte[] bytes { get; internal set; }
+        public string text { get { return new StreamReader(new MemoryStream(bytes)).ReadToEnd(); } }
+    }
+
+    public static class Resources
+    {
+        static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv" };
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+        public static Object Load(string path, Type type)
+        {
+            if (type.IsAssignableFrom(typeof(TextAsset)))
+            {
+                foreach (var ext in textExtensions)
+                {
+                    var file = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", path + ext);
+                    if (File.Exists(file)) return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
+                }
+                if (type == typeof(TextAsset)) return null;
+            }
+            var name = Path.GetFileName(path);
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                // A prefab the project lacks: an empty template outside the scene (only Instantiate brings it in).
+                var go = new GameObject(name, false);
+                return typeof(Component).IsAssignableFrom(type) ? go.AddComponent(type) : (Object)go;
+            }
+            Object asset;
+            try { asset = (Object)Activator.CreateInstance(type, true); }
+            catch (MissingMethodException) { asset = (Object)RuntimeHelpers.GetUninitializedObject(type); }
+            asset.name = name;
+            return asset;
+        }
+
+        // Sprite sheets the project lacks hold no sprites.
+        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Screen: a fixed landscape phone screen.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
+        public static int sleepTimeout = -2;
+
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+    }
+}
