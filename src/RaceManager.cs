@@ -308,13 +308,24 @@ public class RaceManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Without a save the progress stays as it is; tiers missing from the save keep theirs.
+	/// Without a save (a new game, or a save without races loaded over this one) every group
+	/// starts from its first race; the unlock flags stay for the tutorial to set. Tiers missing
+	/// from the save keep theirs.
 	/// </summary>
 	public void Load()
 	{
 		string save = SaveManager.Instance.GetString(PrefsKey);
 		if (string.IsNullOrEmpty(save))
 		{
+			return;
+			TotalRacesCompleted = TotalStreetRacesCompleted = TotalModifiedRacesCompleted = 0;
+			lastDemoTier = 1;
+			foreach (RaceTier tier in tiers)
+			{
+				tier.bossRaceGroup.CurrentTotalStep = tier.influenceRaceGroup.CurrentStep = tier.modifiedGroup.CurrentStep
+					= tier.limitedRaceGroup.CurrentStep = tier.masterRaceGroup.CurrentStep = 0;
+				tier.zoneRaceGroup.SetRank(ZoneRaceData.Rank.Rookie);
+			}
 			return;
 		}
 

@@ -39,7 +39,8 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Assets"); } }
+        // The project's Assets folder (Resources are read from it); a test may point it at another folder.
+        public static string dataPath = Path.Combine(AppContext.BaseDirectory, "Assets");
 
         // Like Unity, the scene changes at the end of the frame.
         public static void LoadLevel(string name) { Engine.LoadAsync(name); }

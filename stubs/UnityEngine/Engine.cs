@@ -81,6 +81,9 @@ namespace UnityEngine
             }
             foreach (var co in coroutines.ToArray()) if (!co.done && co.ReadyAfterUpdate()) co.Advance();
             foreach (var mb in Live()) if (mb.started && mb.live) mb.CallMessage("LateUpdate", null);
+            foreach (var mb in Live())      // cameras render: their scripts get OnRenderImage
+                if (mb.started && mb.live && mb.GetComponent<Camera>() != null && FindMethod(mb.GetType(), "OnRenderImage", 2) is MethodInfo ri)
+                    Call(mb, ri, new object[] { new RenderTexture(Screen.width, Screen.height, 24), null });
             foreach (var co in coroutines.ToArray()) if (!co.done && co.waitFor is WaitForEndOfFrame) co.Advance();
 
             var due = toDestroy.FindAll(p => p.Value <= Time.time);

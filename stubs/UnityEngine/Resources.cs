@@ -14,17 +14,20 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv" };
+        // Tests only: a prefab a test builds in place of art the project lacks, by path.
+        public static readonly System.Collections.Generic.Dictionary<string, Object> TestPrefabs = new System.Collections.Generic.Dictionary<string, Object>();
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static Object Load(string path, Type type)
         {
+            if (TestPrefabs.TryGetValue(path, out var supplied)) return supplied is GameObject sg && typeof(Component).IsAssignableFrom(type) ? sg.GetComponent(type) : supplied;
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
                 foreach (var ext in textExtensions)
                 {
-                    var file = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", path + ext);
+                    var file = Path.Combine(Application.dataPath, "Resources", path + ext);
                     if (File.Exists(file)) return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
                 }
                 if (type == typeof(TextAsset)) return null;

@@ -19,6 +19,7 @@ public static class GameStart
 		Directory.CreateDirectory(folder);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
 		Assert.True(Program.Run(120f), "the loader did not finish");
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	/// <summary>Runs frames for the given seconds of game time.</summary>

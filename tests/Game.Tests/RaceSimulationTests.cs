@@ -1,25 +1,44 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class RaceSimulationTests
 {
-	readonly ITestOutputHelper o;
-	public RaceSimulationTests(ITestOutputHelper o) { this.o = o; }
+	static int Simulate(CarParams car, float distance, float engineMult)
+	{
+		var sim = CreationHelper.SpawnScriptInstance<GameSimulator>(null);
+		sim.Setup(car, distance);
+		int time = sim.SimulateCompletionTime(engineMult);
+		Object.Destroy(sim.gameObject);
+		return time;
+	}
 
 	[Fact]
-	public void Probe()
+	public void SimulatedTimesRankCarsAndRateTheRaceDifficulty()
 	{
 		GameStart.Ensure();
-		var p1 = new CarParams { id = "1" };
-		var p13 = new CarParams { id = "13" };
-		var p1u = new CarParams { id = "1", upgradeLevels = new UpgradeVals(5, 5, 5, 5, 5, 5, 5) };
-		o.WriteLine(p1.GetSimTime() + " " + p13.GetSimTime() + " " + p1u.GetSimTime());
+		var stock = new CarParams { id = "1" };
+		var stronger = new CarParams { id = "13" };
+		var upgraded = new CarParams { id = "1", upgradeLevels = new UpgradeVals(5, 5, 5, 5, 5, 5, 5) };
+
+		int quarter = Simulate(stock, 0.25f, 1f);
+		Assert.InRange(quarter, 10000, 20000);
+		Assert.True(Simulate(stock, 0.5f, 1f) > quarter);
+		Assert.True(Simulate(stronger, 0.25f, 1f) < quarter);
+		Assert.True(Simulate(upgraded, 0.25f, 1f) < quarter);
+
+		// The least engine share that beats a target: below 1 for a target the car beats, the 2.0 cap for one it never can.
 		var sim = CreationHelper.SpawnScriptInstance<GameSimulator>(null);
-		sim.Setup(p1, 0.5f);
-		o.WriteLine(sim.SimulateCompletionTime(1f) + " half");
-		o.WriteLine(sim.FindBestEngineMult(16000) + " mult16000");
-		o.WriteLine(sim.FindBestEngineMult(5000) + " mult5000");
-		foreach (var e in Engine.Exceptions) o.WriteLine(e.ToString());
+		sim.Setup(stock, 0.25f);
+		float mult = sim.FindBestEngineMult(quarter + 500);
+		Assert.InRange(mult, 0.11f, 0.99f);
+		Assert.True(sim.SimulateCompletionTime(mult) < quarter + 500);
+		Assert.Equal(2f, sim.FindBestEngineMult(5000));
+		Object.Destroy(sim.gameObject);
+
+		// The difficulty shown for the first tier-1 rival race (target 15351 ms).
+		var raceData = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0];
+		Assert.Equal(RaceDifficulty.Impossible, new Race(raceData, stock).GetRaceDifficulty());
+		Assert.Equal(RaceDifficulty.Easy, new Race(raceData, upgraded).GetRaceDifficulty());
+		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -1,0 +1,53 @@
+using UnityEngine;
+using Xunit;
+
+public class SocialTests
+{
+	// ResultsPane.ShareAction and SocialMedia.TweetForFuel need the menu scene and a connection: the
+	// test enters at their calls into the managers (UpdateShareParameters, then SocialMedia.TryShare).
+	[Fact]
+	public void FailedFacebookAndTwitterSharesGiveNoReward()
+	{
+		GameStart.Ensure();
+		int cash = PlayerData.Cash, premium = PlayerData.PremiumCurrency, fuel = PlayerData.Fuel;
+
+		ShareList.UpdateShareParameters(ShareList.ShareName.RaceWon, null, new[] { "Bob", "1", "race", "tier 1" }, "0", "500");
+		SocialMedia.TryShare(ShareList.shares[ShareList.ShareName.RaceWon], SocialMedia.Share.ShareType.Facebook);
+		ShareList.UpdateShareParameters(ShareList.ShareName.ShareForFuel, new[] { "#tag" }, null, "0", "0");
+		SocialMedia.TryShare(ShareList.shares[ShareList.ShareName.ShareForFuel], SocialMedia.Share.ShareType.Twitter);
+		GameStart.Run(1f);
+
+		Assert.Equal(cash, PlayerData.Cash);
+		Assert.Equal(premium, PlayerData.PremiumCurrency);
+		Assert.Equal(fuel, PlayerData.Fuel);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// SocialMedia's own five-second CheckFreeCar poll in the menu: three saved key codes, after the
+	// tutorial, bring the free-car offer; two do not.
+	[Fact]
+	public void ThreeKeysBringTheFreeCarOffer()
+	{
+		GameStart.Ensure();
+		TutorialStep step = TutorialManager.Instance.Step;
+		try
+		{
+			TutorialManager.Instance.DebugSetStep(TutorialStep.TutorialFinished);
+			PopupManager.ClearAll();
+			PlayerPrefs.SetString("KC_IDS", "1234567|2345678|");
+			GameStart.Run(6f);
+			Assert.False(PopupManager.HasActivePopups());
+
+			PlayerPrefs.SetString("KC_IDS", "1234567|2345678|3456789|");
+			GameStart.Run(6f);
+			Assert.True(PopupManager.HasActivePopups());
+			Assert.False(SocialPromotion.IsFreeCarClaimed());
+		}
+		finally
+		{
+			PlayerPrefs.SetString("KC_IDS", string.Empty);
+			PopupManager.ClearAll();
+			TutorialManager.Instance.DebugSetStep(step);
+		}
+	}
+}
