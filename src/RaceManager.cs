@@ -317,7 +317,6 @@ public class RaceManager : MonoBehaviour
 		string save = SaveManager.Instance.GetString(PrefsKey);
 		if (string.IsNullOrEmpty(save))
 		{
-			return;
 			TotalRacesCompleted = TotalStreetRacesCompleted = TotalModifiedRacesCompleted = 0;
 			lastDemoTier = 1;
 			foreach (RaceTier tier in tiers)
