@@ -148,11 +148,31 @@ namespace UnityEngine
                 foreach (var e in list) nl.Add(CopyValue(e, map));
                 return nl;
             }
-            object copy;
-            try { copy = Activator.CreateInstance(v.GetType(), true); }
-            catch (MissingMethodException) { copy = RuntimeHelpers.GetUninitializedObject(v.GetType()); }
+            object copy = New(v.GetType());
             CopyFields(v, copy, map);
             return copy;
+        }
+
+        static object New(Type t)
+        {
+            try { return Activator.CreateInstance(t, true); }
+            catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
+        }
+
+        // A script on a prefab saved blank: Unity deserialises its fields as empty arrays and lists, "" strings and
+        // new instances of serialisable classes (to Unity's depth limit); object references stay null.
+        internal static void Blank(object o, int depth = 0)
+        {
+            for (var type = o.GetType(); type != null && !Core(type); type = type.BaseType)
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var t = f.FieldType;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly
+                        || t.IsValueType || t.IsAbstract || typeof(Object).IsAssignableFrom(t) || !Serialized(t)) continue;
+                    var v = f.GetValue(o) ?? (t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : New(t));
+                    f.SetValue(o, v);
+                    if (!(v is string || v is IList) && depth < 7) Blank(v, depth + 1);
+                }
         }
     }
 }

@@ -37,7 +37,10 @@ namespace UnityEngine
             {
                 // A prefab the project lacks: an empty template outside the scene (only Instantiate brings it in).
                 var go = new GameObject(name, false);
-                return typeof(Component).IsAssignableFrom(type) ? go.AddComponent(type) : (Object)go;
+                if (!typeof(Component).IsAssignableFrom(type)) return go;
+                var c = go.AddComponent(type);
+                foreach (var mb in go.GetComponents<MonoBehaviour>()) Object.Blank(mb);
+                return c;
             }
             Object asset;
             try { asset = (Object)Activator.CreateInstance(type, true); }

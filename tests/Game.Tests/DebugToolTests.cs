@@ -57,6 +57,7 @@ public class DebugToolTests
 		{
 			Global.debugGUIEnabled = before;
 			Object.Destroy(enabler.gameObject);
+			Engine.RunFrames(1);
 		}
 	}
 

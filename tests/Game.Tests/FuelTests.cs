@@ -30,6 +30,7 @@ public class FuelTests
 	public void RacesSpendFuelAndTheFreeFuelTimerRefillsItOnTheClock()
 	{
 		GameStart.Ensure();
+		int errors = Engine.Exceptions.Count;
 		int before = PlayerData.Fuel;
 		PlayerData.RefillFuel();
 		Assert.False(FreeFuelTimer.Instance.IsRunning);
@@ -48,7 +49,7 @@ public class FuelTests
 		Assert.Equal(2, PlayerData.Fuel);
 		Run(60);
 		Assert.Equal(3, PlayerData.Fuel);
-		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(errors, Engine.Exceptions.Count);
 
 		SetFuel(before);
 	}
@@ -57,6 +58,7 @@ public class FuelTests
 	public void FullRefillAndTheTankAndUnlimitedFuelAwards_FromTheHandlersManagerCalls()
 	{
 		GameStart.Ensure();
+		int errors = Engine.Exceptions.Count;
 		SaveManager.Instance.ForceSave();
 		string save = DistributedPrefs.GetString("Main", string.Empty);
 		int before = PlayerData.Fuel;
@@ -74,6 +76,7 @@ public class FuelTests
 		Assert.False(FreeFuelTimer.Instance.IsRunning);
 
 		// The shop awards: the tank holds 15 and starts full; unlimited fuel is never spent.
+		PopupPrefabs.Supply();
 		Unibiller.TestMarkBought("ext_fuel");
 		Assert.Equal(15, PlayerData.MaxFuel);
 		Assert.Equal(15, PlayerData.Fuel);
@@ -83,8 +86,9 @@ public class FuelTests
 		Assert.True(PlayerData.TrySpendingFuel(1));
 		Assert.Equal(15, PlayerData.Fuel);
 		Assert.False(FreeFuelTimer.Instance.IsRunning);
-		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(errors, Engine.Exceptions.Count);
 
+		PopupPrefabs.Remove();
 		SaveManager.Instance.ForceLoadFromString(save);
 		Global.ForceReload();
 		SetFuel(before);

@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// Starts the game once for the whole test run, as the start program does: the Loader scene run to its end,
-/// with GAME_DATA_PATH on a fresh folder. The game keeps static singletons, so later tests go on from there.
+/// with GAME_DATA_PATH on a fresh folder. The game keeps static singletons, so later tests go on from there;
+/// each test starts with no script exception logged.
 /// </summary>
 public static class GameStart
 {
@@ -13,6 +14,7 @@ public static class GameStart
 
 	public static void Ensure()
 	{
+		Engine.Exceptions.Clear();
 		if (started) return;
 		started = true;
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));

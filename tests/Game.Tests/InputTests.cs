@@ -69,6 +69,12 @@ public class InputTests
 		var top = Make<CreditsWindow>("CreditsWindow");
 		top.label = Make<TMPro.TextMeshPro>("credits");
 		top.roller = Make<VerticalRoller>("roller");
+		// The project lacks the selection marker's prefab (its root holds a NavigationVisualizer): the test
+		// supplies it and has the manager created again, so that it spawns the marker.
+		Resources.TestPrefabs["NavigationVisualizer"] = Resources.Load<NavigationVisualizer>("NavigationVisualizer").gameObject;
+		Object.Destroy(Object.FindObjectOfType<NavigationManager>().gameObject);
+		Engine.RunFrames(1);
+		NavigationManager.Create();
 		try
 		{
 			NavigationManager.ForceNavigateTo(left, false);
@@ -89,6 +95,7 @@ public class InputTests
 		finally
 		{
 			Input.axes.Clear(); Input.keysDown.Clear();
+			Resources.TestPrefabs.Remove("NavigationVisualizer");
 			EscapeButtonHandler.Deregister(below); EscapeButtonHandler.Deregister(top);
 			foreach (Component c in new Component[] { left, right, below, top, top.label, top.roller }) Object.Destroy(c.gameObject);
 			GameStart.Run(0.1f);

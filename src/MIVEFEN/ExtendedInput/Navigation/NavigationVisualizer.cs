@@ -51,7 +51,7 @@ namespace MIVEFEN.ExtendedInput.Navigation
     {
       // The NavigationVisualizer prefab has to be in a Resources folder, and its root must have
       // this component.
-      GameObject go = (GameObject)Instantiate(Resources.Load<NavigationVisualizer>("NavigationVisualizer").gameObject);
+      GameObject go = (GameObject)Instantiate(Resources.Load("NavigationVisualizer"));
       go.transform.parent = parent;
 
       return go.GetComponent<NavigationVisualizer>();
