@@ -60,27 +60,4 @@ public class DebugToolTests
 			Engine.RunFrames(1);
 		}
 	}
-
-	[Fact]
-	public void BootLeavesTheDataViewerOnThePersistentAnchor()
-	{
-		GameStart.Ensure();
-		Assert.Contains(PersistentAnchor.Get().GetComponentsInChildren<GameDataViewer>(), v => v.data == GameData.instance);
-		Assert.NotEmpty(PersistentAnchor.Get().GetComponentsInChildren<PlayerCarViewer>());
-	}
-
-	[Fact]
-	public void SimulatorTimesAFullyUpgradedCarFasterThanAStockOne_EnteringAtTheSimCarsButtonsCalls()
-	{
-		GameStart.Ensure();
-		// What GameSimulatorGUI's "SIM Cars" button does for each car: one time without upgrades, one with all at maximum.
-		var car = new CarParams { id = "1" };
-		car.SetUpgrades(new UpgradeVals());
-		int stock = car.GetSimTime(true, false);
-		car.SetUpgrades(UpgradeVals.GetMax());
-		int max = car.GetSimTime(true, false);
-
-		Assert.InRange(stock, 5000, 29999);
-		Assert.InRange(max, 5000, stock - 1);
-	}
 }

@@ -32,19 +32,19 @@ public class RaceDriveTests
 	// the boat models, the ambient audio and the emblem are prefabs the project lacks, given here in their place.
 	internal static void BuildRaceScene()
 	{
-		foreach (var car in CarManager.Instance.GetAllCars())
+		foreach (var id in new[] { Race.current.playerCarParams.id, Race.current.opponent.carParams.id })
 		{
-			var m = new GameObject(car.modelId, false).AddComponent<VesselModel>();
-			m.bodyElements = new GameObject[0]; m.flares = new Renderer[0]; m.nitroEffectSlots = new GameObject[0]; m.colorableRenderers = new Renderer[0];
-			m.bodyGroup = Add<Transform>(m, "BodyGroup");
-			Resources.TestPrefabs["Prefabs/" + car.modelId] = m.gameObject;
+			string path = "Prefabs/" + CarManager.Instance.GetCar(id).modelId;
+			var model = Resources.Load<VesselModel>(path);
+			model.bodyGroup = Add<Transform>(model, "BodyGroup");
+			Resources.TestPrefabs[path] = model.gameObject;
 		}
-		var ambient = new GameObject("_Ambient", false).AddComponent<AmbientAudio>();
+		var ambient = Resources.Load<AmbientAudio>("Prefabs/_Ambient");
 		ambient.ambientSource = ambient.gameObject.AddComponent<ImprovedAudioSource>();
 		ambient.carrierSource = ambient.gameObject.AddComponent<ImprovedAudioSource>();
 		Resources.TestPrefabs["Prefabs/_Ambient"] = ambient.gameObject;
-		for (int tier = 1; tier <= 5; tier++)
-			Resources.TestPrefabs["Prefabs/s0" + tier + "_emblem"] = new GameObject("emblem", false).AddComponent<EmblemAnimScript>().gameObject;
+		string emblem = "Prefabs/s0" + Race.current.raceData.Tier + "_emblem";
+		Resources.TestPrefabs[emblem] = Resources.Load<EmblemAnimScript>(emblem).gameObject;
 
 		var rc = new GameObject("RaceControl").AddComponent<RaceControl>();
 		var ui = rc.ui = Add<RaceUI>(rc, "RaceUI");
@@ -134,7 +134,7 @@ public class RaceDriveTests
 			var raceData = RaceManager.Instance.GetTierData(1).zoneRaceGroup.races[0];
 			Race.SetNew(raceData, new CarParams { id = "13", upgradeLevels = new UpgradeVals(1, 1, 1, 1, 1, 1, 1) });
 			Engine.SceneBuilders["Game_ChinaTown"] = BuildRaceScene;
-			Application.LoadLevel("Game_ChinaTown");
+			Engine.LoadScene("Game_ChinaTown");
 			var rc = Object.FindObjectOfType<RaceControl>();
 			GameStart.Run(1.1f);
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
