@@ -64,10 +64,12 @@ public class AdTests
 			ProfileData.FuelUsed(50);
 			Assert.True(AdManagerExample.ShouldWaitForEntry() && AdManagerExample.ShouldWaitForAd());
 
-			// The Loader scene again; its menu load runs once a process, so the test starts the wait that ends it.
-			Program.BuildLoaderScene();
+			// The Loader scene again; its menu load (LoadManual) runs once a process, so the test loads the
+			// Menu and starts the wait that follows it.
+			Engine.LoadScene("Loader");
 			Loader loader = Loader.instance;
 			GameStart.Run(0.1f);
+			Engine.LoadScene("Menu");
 			loader.StartCoroutine("WaitForInterstitialCache");
 			GameStart.Run(4f);
 			Assert.NotNull(Loader.instance);

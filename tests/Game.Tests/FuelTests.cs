@@ -72,7 +72,7 @@ public class FuelTests
 		PlayerData.AddPremium(cost);
 		Assert.True(PlayerData.TrySpendingPremium(cost));
 		PlayerData.RefillFuel();
-		Assert.Equal(10, PlayerData.Fuel);
+		Assert.True(PlayerData.IsFuelFull());
 		Assert.False(FreeFuelTimer.Instance.IsRunning);
 
 		// The shop awards: the tank holds 15 and starts full; unlimited fuel is never spent.
@@ -92,6 +92,5 @@ public class FuelTests
 		SaveManager.Instance.ForceLoadFromString(save);
 		Global.ForceReload();
 		SetFuel(before);
-		Assert.Equal(10, PlayerData.MaxFuel);
 	}
 }

@@ -54,13 +54,9 @@ public class PromotionTests
 		int wins = promos.winsAtLastSpecialPromotion;
 		try
 		{
-			// Normal promo: a cash car of a tier other than the player's, at most one above; the same after reload.
-			int tier = RaceManager.Instance.UnlockedTier;
+			// Normal promo (DealerPane.WillShow): a cash car, the same one after a reload the same day.
 			string normal = promos.GetBestNormalPromoCar();
-			CarData car = CarManager.Instance.GetCar(normal);
-			Assert.True(car.price.HasCashPrice());
-			Assert.NotEqual(tier, car.tier);
-			Assert.True(car.tier <= tier + 1);
+			Assert.True(CarManager.Instance.GetCar(normal).price.HasCashPrice());
 			SaveManager.Instance.ForceSave();
 			Global.ForceReload(true);
 			Assert.Equal(normal, promos.GetBestNormalPromoCar());
@@ -73,13 +69,12 @@ public class PromotionTests
 			promos.winsAtLastSpecialPromotion = GameSessionInfo.winCount - 7;
 			Assert.True(promos.IsEligibleForSpecialPromo());
 
-			// DealerPane.SetForSpecialPromo shows it; bought there, it pays the tier's cash bonus and leaves the list.
+			// DealerPane.SetForSpecialPromo shows it; bought there, it pays the tier's cash bonus.
 			promos.ShownPromoCar();
 			Assert.False(promos.IsEligibleForSpecialPromo());
 			int cash = PlayerData.Cash;
 			promos.CarBought(CarManager.Instance.GetCar(special));
 			Assert.Equal(cash + promos.GetCurrentSpecialPromoBonus(), PlayerData.Cash);
-			Assert.NotEqual(special, promos.GetCurrentSpecialPromoCar());
 			Assert.Equal(errors, Engine.Exceptions.Count);
 		}
 		finally

@@ -1,23 +1,33 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class RaceDriveTests
 {
-	static T Add<T>(Component parent, string name) where T : Component
+	static readonly List<string> supplied = new List<string>();
+
+	static void Supply(string path, Component prefab)
+	{
+		Resources.TestPrefabs[path] = prefab.gameObject;
+		supplied.Add(path);
+	}
+
+	static GameObject Child(Component parent, string name)
 	{
 		var go = new GameObject(name);
 		if (parent != null) go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
+		return go;
 	}
+
+	static T Add<T>(Component parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
 
 	static Car MakeCar(Component root, string name)
 	{
 		var car = Add<Car>(root, name);
-		car.jetSki = Add<Transform>(car, "jetSki").gameObject;
-		car.boat = Add<Transform>(car, "boat").gameObject;
-		car.positionOffset = Add<Transform>(car, "offset");
-		car.parent = car.positionOffset;
+		car.jetSki = Child(car, "jetSki");
+		car.boat = Child(car, "boat");
+		car.positionOffset = Child(car, "offset").transform;
 		car.carAudio = Add<CarAudio>(car, "audio");
 		car.carAudio.gameObject.AddComponent<AudioSource>();
 		car.carAudio.nitroSource = car.carAudio.gameObject.AddComponent<CarAudioSource>();
@@ -28,30 +38,30 @@ public class RaceDriveTests
 		return car;
 	}
 
-	// The scene "Game_ChinaTown" for the fields RaceControl, RaceUI and the buttons touch in a race against an opponent;
-	// the boat models, the ambient audio and the emblem are prefabs the project lacks, given here in their place.
+	// The scene "Game_ChinaTown" for the fields RaceControl, RaceUI and the race buttons touch, for the race in Race.current.
+	// The boat models, the ambient audio and the emblem are prefabs the project lacks: the stand-in's blank placeholders,
+	// wired as the real prefabs are where the game reads them. Other tests may call this as a scene builder.
 	internal static void BuildRaceScene()
 	{
-		foreach (var id in new[] { Race.current.playerCarParams.id, Race.current.opponent.carParams.id })
+		foreach (var id in new[] { Race.current.playerCarParams.id, Race.current.opponent.carParams.id }.Distinct())
 		{
 			string path = "Prefabs/" + CarManager.Instance.GetCar(id).modelId;
 			var model = Resources.Load<VesselModel>(path);
-			model.bodyGroup = Add<Transform>(model, "BodyGroup");
-			Resources.TestPrefabs[path] = model.gameObject;
+			model.bodyGroup = Child(model, "BodyGroup").transform;
+			Supply(path, model);
 		}
 		var ambient = Resources.Load<AmbientAudio>("Prefabs/_Ambient");
 		ambient.ambientSource = ambient.gameObject.AddComponent<ImprovedAudioSource>();
 		ambient.carrierSource = ambient.gameObject.AddComponent<ImprovedAudioSource>();
-		Resources.TestPrefabs["Prefabs/_Ambient"] = ambient.gameObject;
+		Supply("Prefabs/_Ambient", ambient);
 		string emblem = "Prefabs/s0" + Race.current.raceData.Tier + "_emblem";
-		Resources.TestPrefabs[emblem] = Resources.Load<EmblemAnimScript>(emblem).gameObject;
+		Supply(emblem, Resources.Load<EmblemAnimScript>(emblem));
 
 		var rc = new GameObject("RaceControl").AddComponent<RaceControl>();
 		var ui = rc.ui = Add<RaceUI>(rc, "RaceUI");
 		ui.control = rc;
 		ui.input = Add<MTouchSCamController>(ui, "input");
 		ui.throttle = Add<RaceUIBoolButton>(ui, "throttle");
-		ui.throttle.control = rc;
 		ui.gearUp = Add<ShiftButton>(ui, "shift");
 		ui.gearUp.control = ui;
 		ui.gearUp.methodToCall = "GearUpAction";
@@ -59,21 +69,18 @@ public class RaceDriveTests
 		ui.gearUp.glowUnderlay = ui.gearUp.underlay;
 		ui.gearUp.glowSprites = new Sprite[4];
 		ui.gearUp.pressedColors = ui.gearUp.releasedColors = new Color[4];
-		ui.gearUp.throttle = ui.throttle.gameObject;
 		var nitro = ui.nitroButton = Add<NitroButton>(ui, "nitro");
 		nitro.control = ui;
 		nitro.methodToCall = "NitroAction";
 		nitro.underlay = nitro.thunder = nitro.thunderGlow = nitro.nitrousGlow = nitro.nitrous = nitro.gameObject.AddComponent<SpriteRenderer>();
-		nitro.throttle = ui.throttle.gameObject;
-		ui.pauseButton = Add<Transform>(ui, "pause").gameObject;
+		ui.pauseButton = Child(ui, "pause");
 		ui.clock = Add<RaceClock>(ui, "clock");
-		ui.clock.arrow = Add<Transform>(ui.clock, "arrow");
 		ui.clock.gearDisplay = Add<SpritableTextMeshPro>(ui.clock, "gear");
 		ui.clock.gearDisplay.tmPro = ui.clock.gearDisplay.gameObject.AddComponent<TMPro.TextMeshPro>();
-		ui.clock.speedDisplays = new SpritableTextMeshPro[0];
+		ui.clock.gameObject.SetActive(false);	// the rev gauge: its own Update only draws
 		ui.clock.shiftBar = Add<CircularColoredBar>(ui.clock, "shiftBar");
 		ui.clock.shiftBar.pic = ui.clock.shiftBar.gameObject.AddComponent<MeshRenderer>();
-		ui.clock.perfectPointPivot = Add<Transform>(ui.clock, "pivot");
+		ui.clock.perfectPointPivot = Child(ui.clock, "pivot").transform;
 		ui.countdown = Add<RaceCountdown>(ui, "countdown");
 		ui.countdown.source = ui.countdown.gameObject.AddComponent<AudioSource>();
 		ui.countdown.display = ui.countdown.gameObject.AddComponent<SpriteRenderer>();
@@ -87,12 +94,10 @@ public class RaceDriveTests
 		}
 		ui.timeDisplay = Add<SpritableTextMeshPro>(ui, "time");
 		ui.timeDisplay.tmPro = ui.timeDisplay.gameObject.AddComponent<TMPro.TextMeshPro>();
-		ui.overlay = Add<Transform>(ui, "overlay").gameObject;
-		ui.overlayMat = new Material((Shader)null);
-		ui.skipIntroCollider = Add<Transform>(ui, "skip").gameObject;
-		ui.townReflectionObjects = new GameObject[0];
+		ui.overlay = Child(ui, "overlay");
+		ui.skipIntroCollider = Child(ui, "skip");
 		var tut = Add<RaceTutorialElements>(ui, "tutorial");
-		tut.gearShiftReminder = Add<Transform>(tut, "reminder").gameObject;
+		tut.gearShiftReminder = Child(tut, "reminder");
 
 		rc.quarterVariant = new RaceControl.TrackVariant { worldCoordStart = 0, worldCoordEnd = 400, distance = 0.25f };
 		rc.halfVariant = new RaceControl.TrackVariant { worldCoordStart = 0, worldCoordEnd = 800, distance = 0.5f };
@@ -104,16 +109,15 @@ public class RaceDriveTests
 		rc.animators = new RuntimeAnimatorController[6];
 		rc.waterMaterial = Add<MeshRenderer>(rc, "water").gameObject;
 		rc.tribune = Add<TribuneScript>(rc, "tribune");
-		rc.fireworks = Add<Transform>(rc, "fireworks").gameObject;
+		rc.tribune.people = rc.tribune.gameObject.AddComponent<MeshRenderer>();
+		rc.tribune.shirtColors = new Color[6];
+		rc.fireworks = Child(rc, "fireworks");
 		rc.fireworks.SetActive(false);
 		var end = rc.endCamController = Add<EndCameraController>(null, "EndCamera");
-		end.raceControl = rc;
 		end.cam = Add<Camera>(end, "cam");
-		end.emblemCam = Add<Camera>(end, "emblemCam");
-		end.mainCamera = Add<Transform>(end, "mainCamera").gameObject;
+		end.mainCamera = Child(end, "mainCamera");
 		end.anim = end.gameObject.AddComponent<Animation>();
-		end.winAnim = Add<Transform>(end, "win").gameObject;
-		end.loseAnimation = Add<Transform>(end, "lose").gameObject;
+		end.winAnim = Child(end, "win");
 	}
 
 	static void Press(MultiTouchable button)
@@ -122,38 +126,65 @@ public class RaceDriveTests
 		button.OnTouchUp(Vector2.zero);
 	}
 
+	// The player holds the rev needle in the launch band through the countdown, shifts gear 1 in the perfect band, gear 2
+	// at once, gear 3 late, fires nitro, then shifts perfectly; pressing the buttons' own touch handlers.
 	[Fact]
-	public void RaceFromSceneLoadToFinish_RecordsPlayerTimeShiftGradesAndWinner()
+	public void RaceFromSceneLoadToFinish_GradesLaunchAndShiftsByRpmBandsAndRecordsTimesAndWinner()
 	{
 		GameStart.Ensure();
 		Race before = Race.current;
 		var step = TutorialManager.Instance.Step;
+		bool canGo = BossEmblem.Instance.canGo;
+		RaceControl rc = null;
 		try
 		{
 			TutorialManager.Instance.DebugSetStep(TutorialStep.TutorialFinished);
-			var raceData = RaceManager.Instance.GetTierData(1).zoneRaceGroup.races[0];
-			Race.SetNew(raceData, new CarParams { id = "13", upgradeLevels = new UpgradeVals(1, 1, 1, 1, 1, 1, 1) });
+			// The first ranking race of tier 1 (a fixed opponent), in car 13 with every upgrade at level 3.
+			Race.SetNew(RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0], new CarParams { id = "13", upgradeLevels = new UpgradeVals(3, 3, 3, 3, 3, 3, 3) });
 			Engine.SceneBuilders["Game_ChinaTown"] = BuildRaceScene;
 			Engine.LoadScene("Game_ChinaTown");
-			var rc = Object.FindObjectOfType<RaceControl>();
+			rc = Object.FindObjectOfType<RaceControl>();
 			GameStart.Run(1.1f);
-			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
 			var car = rc.player.car;
-			rc.ui.throttle.OnTouchDown(Vector2.zero);
-			int frames = 0;
-			while (rc.state != RaceControl.State.Finished && frames++ < 2000)
+			var ui = rc.ui;
+			var band = car.GetCurrentGearData();
+			for (int frame = 0; frame < 3000 && rc.state != RaceControl.State.Finished; frame++)
 			{
-				Engine.Frame(Engine.frameStep);
-				System.Console.WriteLine(rc.state + " " + car.GearNum + " " + car.RPM + " " + car.CurrentPotentialShiftType);
-				if (frames > 200) break;
+				var shift = car.CurrentPotentialShiftType;
+				if (rc.state != RaceControl.State.Started)
+				{
+					if (car.RPM < (band.perfectRPM + band.perfectMaxRPM) / 2) ui.throttle.OnTouchDown(Vector2.zero);
+					else ui.throttle.OnTouchUp(Vector2.zero);
+				}
+				else if (!car.IsShifting && car.GearNum < car.MaxGear)
+				{
+					if (car.GearNum == 2 || car.GearNum == 3 && shift == Car.ShiftType.Late || car.GearNum != 3 && shift == Car.ShiftType.Perfect) Press(ui.gearUp);
+					if (car.GearNum == 4 && !car.NitroOn && car.NitroCurrentTime == car.NitroMaxTime) Press(ui.nitroButton);
+				}
+				Engine.RunFrames(1);
 			}
-			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+
+			Assert.Empty(Engine.Exceptions);
+			Assert.Equal(RaceControl.State.Finished, rc.state);
+			Assert.True(car.NitroCurrentTime < car.NitroMaxTime);
+			var result = Race.current.playerResult;
+			Assert.True(result.perfectStart);
+			Assert.Equal(new[] { 3, 1, 1 }, new[] { result.perfectShifts, result.earlyShifts, result.lateShifts });
+			Assert.InRange(result.timeMillis, 10000, Race.current.opponentResult.timeMillis - 500);
+			Assert.True(Race.current.HasPlayerWon());
 		}
 		finally
 		{
+			if (rc) Object.Destroy(rc.endCamController.gameObject);
+			Engine.SceneBuilders.Remove("Game_ChinaTown");
+			Application.LoadLevel("Menu");
+			Engine.RunFrames(1);
+			foreach (var path in supplied) Resources.TestPrefabs.Remove(path);
+			supplied.Clear();
 			Race.current = before;
 			TutorialManager.Instance.DebugSetStep(step);
-			Engine.SceneBuilders.Remove("Game_ChinaTown");
+			BossEmblem.Instance.canGo = canGo;
+			Time.timeScale = 1;
 		}
 	}
 }
