@@ -27,6 +27,7 @@ public class PopupLevel : MonoBehaviour, IEscapeBackable
     public GameObject glowRing;
     public GameObject raysRing;
     private float zRotation;
+    private System.Action onCloseAction;
 
     void Start()
     {
@@ -72,6 +73,7 @@ public class PopupLevel : MonoBehaviour, IEscapeBackable
         // The stored reward is what CollectReward grants later, not the displayed text.
         rewardDisplay.SetText( "+" + levelData.reward );
         reward = levelData.reward;
+        this.onCloseAction = onCloseAction;
 
         EscapeButtonHandler.Register( this );
     }
@@ -143,6 +145,8 @@ public class PopupLevel : MonoBehaviour, IEscapeBackable
         EscapeButtonHandler.Deregister( this );
         SetActive( false );
         shared = false;
+        if( onCloseAction != null )
+            onCloseAction();
     }
 
     private void CollectRewardAction()

@@ -71,12 +71,9 @@ public class BossRaceTests
 		Race raceBefore = Race.current;
 		// The art of the MenuSprites prefab, which the project lacks.
 		MenuSprites art = MenuSprites.Instance;
-		art.emblemSprites = art.emblemSprites ?? new Sprite[5];
-		art.bossesTier01 = art.bossesTier01 ?? new Sprite[4];
-		art.tierIcons = art.tierIcons ?? new Sprite[6];
-		// The font prefab's materials, which the project lacks too (the screen's Start refreshes the font).
-		FontSwapper fonts = UnityEngine.Object.FindObjectOfType<FontSwapper>();
-		fonts.mats = fonts.mats ?? new Material[0];
+		art.emblemSprites = new Sprite[5];
+		art.bossesTier01 = new Sprite[4];
+		art.tierIcons = new Sprite[6];
 		try
 		{
 			BossRaceGroup boss = rm.GetTierData(1).bossRaceGroup;

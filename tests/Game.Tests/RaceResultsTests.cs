@@ -58,4 +58,57 @@ public class RaceResultsTests
 		Race.current = null;
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// After the results, MenuControl.AwardPendingLevels awards one level and shows the level popup; the popup's
+	// collect button pays its premium and, on closing, has the next pending level awarded. The scene's part is the
+	// menu camera with its blur script and the popup's texts.
+	[Fact]
+	public void PendingLevelsAreAwardedOneAtATimeAsEachLevelPopupIsCollected()
+	{
+		GameStart.Ensure();
+		var cam = new GameObject("MenuCamera");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<CameraBlendScript>().mat = new Material(Shader.Find("blur"));
+		var popup = new GameObject("PopupLevel").AddComponent<PopupLevel>();
+		popup.oldLevelDisplay = Text("old"); popup.newLevelDisplay = Text("new"); popup.rewardDisplay = Text("reward");
+		popup.gameObject.SetActive(false);
+		var menuGo = new GameObject("Menu");
+		menuGo.SetActive(false);
+		var menu = menuGo.AddComponent<MenuControl>();
+		menu.levelPopup = popup;
+		menuGo.SetActive(true);
+		try
+		{
+			int level = PlayerData.Level, premium = PlayerData.PremiumCurrency;
+			PlayerData.AddExp(PlayerData.NextLevelXP() - PlayerData.Xp + GameData.instance.GetLevelData(level + 1).xpToNextLevel);
+			menu.AwardPendingLevels();
+			GameStart.Run(0.1f);
+			Assert.Equal(level + 1, PlayerData.Level);
+			Assert.True(popup.gameObject.activeSelf);
+
+			popup.Invoke("CollectRewardAction", 0f);
+			GameStart.Run(0.1f);
+			Assert.Equal(premium + GameData.instance.GetLevelData(level).reward, PlayerData.PremiumCurrency);
+			Assert.Equal(level + 2, PlayerData.Level);
+			Assert.True(popup.gameObject.activeSelf);
+
+			popup.Invoke("CollectRewardAction", 0f);
+			GameStart.Run(0.1f);
+			Assert.Equal(level + 2, PlayerData.Level);
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.False(PlayerData.IsLevelPending());
+		}
+		finally
+		{
+			Object.Destroy(cam); Object.Destroy(popup.gameObject); Object.Destroy(menuGo);
+			GameStart.Run(0.1f);
+		}
+	}
+
+	static SpritableTextMeshPro Text(string name)
+	{
+		var text = new GameObject(name).AddComponent<SpritableTextMeshPro>();
+		text.tmPro = text.gameObject.AddComponent<TMPro.TextMeshPro>();
+		return text;
+	}
 }
