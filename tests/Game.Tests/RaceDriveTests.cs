@@ -20,6 +20,12 @@ public class RaceDriveTests
 		return go;
 	}
 
+	internal static void RemoveSuppliedPrefabs()
+	{
+		foreach (var path in supplied) Resources.TestPrefabs.Remove(path);
+		supplied.Clear();
+	}
+
 	static T Add<T>(Component parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
 
 	static Car MakeCar(Component root, string name)
@@ -135,6 +141,7 @@ public class RaceDriveTests
 		Race before = Race.current;
 		var step = TutorialManager.Instance.Step;
 		bool canGo = BossEmblem.Instance.canGo;
+		float timeScale = Time.timeScale;
 		RaceControl rc = null;
 		try
 		{
@@ -148,7 +155,8 @@ public class RaceDriveTests
 			var car = rc.player.car;
 			var ui = rc.ui;
 			var band = car.GetCurrentGearData();
-			for (int frame = 0; frame < 3000 && rc.state != RaceControl.State.Finished; frame++)
+			// At 90 frames a second: one race tick a frame at most, so the player can answer every tick.
+			for (int frame = 0; frame < 9000 && rc.state != RaceControl.State.Finished; frame++)
 			{
 				var shift = car.CurrentPotentialShiftType;
 				if (rc.state != RaceControl.State.Started)
@@ -161,7 +169,7 @@ public class RaceDriveTests
 					if (car.GearNum == 2 || car.GearNum == 3 && shift == Car.ShiftType.Late || car.GearNum != 3 && shift == Car.ShiftType.Perfect) Press(ui.gearUp);
 					if (car.GearNum == 4 && !car.NitroOn && car.NitroCurrentTime == car.NitroMaxTime) Press(ui.nitroButton);
 				}
-				Engine.RunFrames(1);
+				Engine.Frame(1f / 90);
 			}
 
 			Assert.Empty(Engine.Exceptions);
@@ -179,12 +187,11 @@ public class RaceDriveTests
 			Engine.SceneBuilders.Remove("Game_ChinaTown");
 			Application.LoadLevel("Menu");
 			Engine.RunFrames(1);
-			foreach (var path in supplied) Resources.TestPrefabs.Remove(path);
-			supplied.Clear();
+			RemoveSuppliedPrefabs();
 			Race.current = before;
 			TutorialManager.Instance.DebugSetStep(step);
 			BossEmblem.Instance.canGo = canGo;
-			Time.timeScale = 1;
+			Time.timeScale = timeScale;
 		}
 	}
 }

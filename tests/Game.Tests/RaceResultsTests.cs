@@ -17,11 +17,9 @@ public class RaceResultsTests
 	public void WonAndLostRacesPayCashAndXpAndKeepBestTime_EnteredAtResultsPaneBookkeeping()
 	{
 		GameStart.Ensure();
-		if (CarManager.Instance.CurrentPlayerCar == null)
-		{
-			CarManager.Instance.BuyCar("1", true);
-			CarManager.Instance.CurrentPlayerCar = CarManager.Instance.GetPlayerCar("1");
-		}
+		// Car "1", which has no part group (a part group's win reward would replace the decal bonus).
+		if (CarManager.Instance.GetPlayerCar("1") == null) CarManager.Instance.BuyCar("1", true);
+		CarManager.Instance.CurrentPlayerCar = CarManager.Instance.GetPlayerCar("1");
 		var car = CarManager.Instance.CurrentPlayerCar.GetParams();
 		var data = RaceManager.Instance.GetTierData(1).zoneRaceGroup.races[0];
 		var menuGo = new GameObject("Menu");
