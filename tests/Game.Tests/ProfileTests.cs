@@ -3,7 +3,7 @@ using Xunit;
 
 public class ProfileTests
 {
-	static InitialNameWindow NameWindow()
+	internal static InitialNameWindow NameWindow()
 	{
 		var go = new GameObject("InitialNameWindow");
 		var window = go.AddComponent<InitialNameWindow>();

@@ -52,15 +52,10 @@ public class TutorialTests
 			Assert.False(tier1.zoneRaceGroup.isUnlocked);
 
 			// InitialNameWindow's skip button
-			var go = new GameObject("InitialNameWindow");
-			var window = go.AddComponent<InitialNameWindow>();
-			window.nameField = go.AddComponent<OnScreenKeyboardField>();
-			window.nameField.display = go.AddComponent<SpritableTextMeshPro>();
-			window.nameField.display.tmPro = go.AddComponent<TMPro.TextMeshPro>();
-			GameStart.Run(0.1f);
+			var window = ProfileTests.NameWindow();
 			window.Invoke("SkipAction", 0f);
 			GameStart.Run(0.1f);
-			UnityEngine.Object.Destroy(go);
+			UnityEngine.Object.Destroy(window.gameObject);
 			Assert.Equal(TutorialStep.Start, tut.Step);
 			Assert.Equal("PLAYER", PlayerData.Name);
 
