@@ -60,4 +60,76 @@ public class DebugToolTests
 			Engine.RunFrames(1);
 		}
 	}
+
+	// The race scene run without a menu race, holding a DebugPlayer and a DebugOpponent under RaceControl: the player races
+	// the opponent's car "1" and the opponent the player's own car, swapped from the debug race RaceControl sets up.
+	[Fact]
+	public void DebugPlayerAndDebugOpponentInTheRaceSceneReplaceTheDebugRacesCars()
+	{
+		GameStart.Ensure();
+		Race before = Race.current;
+		string currentCar = CarManager.Instance.CurrentPlayerCarId;
+		float timeScale = Time.timeScale;
+		var step = TutorialManager.Instance.Step;
+		var own = CarManager.Instance.GetPlayerCars().FirstOrDefault(c => c.carId != "1");
+		if (own == null) CarManager.Instance.BuyCar("11", true, 0, false);
+		string ownId = own == null ? "11" : own.carId;
+		RaceControl rc = null;
+		DebugPlayer debugPlayer = null;
+		const string overlayPath = "Prefabs/RaceFinishedOverlay";
+		try
+		{
+			TutorialManager.Instance.DebugSetStep(TutorialStep.TutorialFinished);
+			CarManager.Instance.CurrentPlayerCarId = ownId;
+			Race.SetDebug();	// only for the builder's prefabs: the scene then starts with no race
+			Engine.SceneBuilders["Game_ChinaTown"] = () =>
+			{
+				RaceDriveTests.BuildRaceScene();
+				Race.current = null;
+				rc = Object.FindObjectOfType<RaceControl>();
+				// The debug race is a daily race: the hidden pause window and the result picture it resizes.
+				var pause = rc.ui.pauseWindow = new GameObject("pause").AddComponent<RacePauseWindow>();
+				pause.quitButton = pause.restartButton = pause.resumeButton = new GameObject("button").transform;
+				pause.gameObject.SetActive(false);
+				var overlay = Resources.Load<RaceFinishedOverlay>(overlayPath);
+				overlay.resultPic = overlay.gameObject.AddComponent<SpriteRenderer>();
+				Resources.TestPrefabs[overlayPath] = overlay.gameObject;
+				var color = CarManager.Instance.GetColor(0);
+				debugPlayer = new GameObject("DebugPlayer").AddComponent<DebugPlayer>();
+				debugPlayer.transform.parent = rc.transform;
+				debugPlayer.use = true;
+				debugPlayer.carParams = new CarParams { id = "1", upgradeLevels = new UpgradeVals(1, 1, 1, 1, 1, 1, 1) };
+				debugPlayer.colorOverride = color;
+				var debugOpponent = new GameObject("DebugOpponent").AddComponent<DebugOpponent>();
+				debugOpponent.transform.parent = rc.transform;
+				debugOpponent.use = true;
+				debugOpponent.opponent = new Opponent { name = "Debug", carParams = new CarParams { id = ownId }, currentDecal = "1" };
+				debugOpponent.colorOverride = color;
+			};
+			Engine.LoadScene("Game_ChinaTown");
+			Engine.RunFrames(1);
+
+			Assert.Empty(Engine.Exceptions);
+			Assert.True(Race.current.isDebug);
+			Assert.Equal("1", Race.current.opponent.carParams.id);
+			Assert.Equal(ownId, Race.current.playerCarParams.id);
+			Assert.Equal("1", rc.player.carId);
+			Assert.Equal(debugPlayer.carParams.Stats, rc.player.stats);
+			var opponentModel = Object.FindObjectsOfType<VesselModel>().Single(m => m.parent == rc.opponent.car);
+			Assert.Equal(CarManager.Instance.GetCar(ownId).modelId + "(Clone)", opponentModel.name);
+		}
+		finally
+		{
+			if (rc) Object.Destroy(rc.endCamController.gameObject);
+			Engine.SceneBuilders.Remove("Game_ChinaTown");
+			Application.LoadLevel("Menu");
+			Engine.RunFrames(1);
+			RaceDriveTests.RemoveSuppliedPrefabs();
+			Resources.TestPrefabs.Remove(overlayPath);
+			Race.current = before;
+			CarManager.Instance.CurrentPlayerCarId = currentCar;
+			TutorialManager.Instance.DebugSetStep(step);
+			Time.timeScale = timeScale;
+		}
+	}
 }

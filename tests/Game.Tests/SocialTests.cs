@@ -50,4 +50,50 @@ public class SocialTests
 			TutorialManager.Instance.DebugSetStep(step);
 		}
 	}
+
+	// The offer's claim (SocialMedia.TryShowPromotionWindow, then SocialPromotion.KeysCompleted/ClaimPrize) ends in
+	// MenuControl.ShowPane, whose pane stack MenuControl.Start builds from the whole Menu scene: the test enters at
+	// ClaimPrize's calls into the managers (its FreeCarClaimed mark, then CarManager.BuyCar of the reward car).
+	[Fact]
+	public void ClaimWithThreeKeys_EnteringAtBuyCar_GivesTheRewardCarOnceAndIsNotOfferedAgain()
+	{
+		GameStart.Ensure();
+		TutorialStep step = TutorialManager.Instance.Step;
+		var cm = CarManager.Instance;
+		int cars = cm.GetPlayerCarCount();
+		PopupPrefabs.Supply();
+		try
+		{
+			TutorialManager.Instance.DebugSetStep(TutorialStep.TutorialFinished);
+			PopupManager.ClearAll();
+			PlayerPrefs.SetString("KC_IDS", "1234567|2345678|3456789|");
+			SocialMedia.instance.Invoke("CheckFreeCar", 0f);
+			GameStart.Run(0.1f);
+			Assert.True(PopupManager.HasActivePopups());
+			PopupManager.ClearAll();
+
+			for (int claim = 0; claim < 2; claim++)
+			{
+				PlayerPrefs.SetInt("FreeCarClaimed", 1);
+				cm.BuyCar("8", true, 0, false);
+			}
+			Assert.True(SocialPromotion.CheckIfRewardAlreadyOwned());
+			Assert.Equal(cars + 1, cm.GetPlayerCarCount());
+
+			GameStart.Run(3f); // the save manager writes 2 s after a change
+			Global.ForceReload(true);
+			Assert.True(SocialPromotion.CheckIfRewardAlreadyOwned());
+			SocialMedia.instance.Invoke("CheckFreeCar", 0f);
+			GameStart.Run(0.1f);
+			Assert.False(PopupManager.HasActivePopups());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			PlayerPrefs.SetString("KC_IDS", string.Empty);
+			PlayerPrefs.SetInt("FreeCarClaimed", 0);
+			PopupPrefabs.Remove();
+			TutorialManager.Instance.DebugSetStep(step);
+		}
+	}
 }
