@@ -46,7 +46,6 @@ namespace UnityEngine
         public float speed = 1f;
         public void SetTrigger(string name) { parameters[name] = true; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => new T[0];
     }
 
