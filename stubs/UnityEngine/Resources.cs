@@ -38,7 +38,7 @@ namespace UnityEngine
                 // A prefab the project lacks: an empty template outside the scene (only Instantiate brings it in).
                 var go = new GameObject(name, false);
                 if (!typeof(Component).IsAssignableFrom(type)) return go;
-                var c = go.AddComponent(type);
+                var c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
                 foreach (var mb in go.GetComponents<MonoBehaviour>()) Object.Blank(mb);
                 return c;
             }

@@ -11,8 +11,8 @@ public class NotificationTests
 	public void PauseAfterBuyingAnUpgradeWithDeliverySchedulesItsNotification()
 	{
 		GameStart.Ensure();
-		if (CarManager.Instance.CurrentPlayerCar == null) CarManager.Instance.BuyCar("1", true);
-		PlayerCar car = CarManager.Instance.CurrentPlayerCar;
+		if (CarManager.Instance.GetPlayerCar("1") == null) CarManager.Instance.BuyCar("1", true);
+		PlayerCar car = CarManager.Instance.CurrentPlayerCar = CarManager.Instance.GetPlayerCar("1");
 		int oldStage = car.GetMaxAvailableUpgradeStage(UpgradeType.Engine);
 		Upgrade upgrade = car.Data.upgradeGroups[UpgradeType.Engine].upgrades[4];
 		Assert.True(upgrade.HasDelivery());
