@@ -34,6 +34,9 @@ public static class Program
     // Runs the Loader scene; true when the loader finished within the limit (seconds of game time).
     public static bool Run(float limit)
     {
+        // The host's build settings: the scenes that the game loads by name, in their build order (the race scene is 4).
+        Engine.Scenes.Clear();
+        Engine.Scenes.AddRange(new[] { "Loader", "Menu", "IntersceneLoader", "AfterBossLoader", "Game_ChinaTown" });
         Engine.SceneBuilders["Loader"] = BuildLoaderScene;
         Engine.LoadScene("Loader");
         Loader loader = Loader.instance;

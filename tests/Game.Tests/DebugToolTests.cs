@@ -76,7 +76,6 @@ public class DebugToolTests
 		string ownId = own == null ? "11" : own.carId;
 		RaceControl rc = null;
 		DebugPlayer debugPlayer = null;
-		const string overlayPath = "Prefabs/RaceFinishedOverlay";
 		try
 		{
 			TutorialManager.Instance.DebugSetStep(TutorialStep.TutorialFinished);
@@ -87,13 +86,10 @@ public class DebugToolTests
 				RaceDriveTests.BuildRaceScene();
 				Race.current = null;
 				rc = Object.FindObjectOfType<RaceControl>();
-				// The debug race is a daily race: the hidden pause window and the result picture it resizes.
+				// The debug race is a daily race: the hidden pause window.
 				var pause = rc.ui.pauseWindow = new GameObject("pause").AddComponent<RacePauseWindow>();
 				pause.quitButton = pause.restartButton = pause.resumeButton = new GameObject("button").transform;
 				pause.gameObject.SetActive(false);
-				var overlay = Resources.Load<RaceFinishedOverlay>(overlayPath);
-				overlay.resultPic = overlay.gameObject.AddComponent<SpriteRenderer>();
-				Resources.TestPrefabs[overlayPath] = overlay.gameObject;
 				var color = CarManager.Instance.GetColor(0);
 				debugPlayer = new GameObject("DebugPlayer").AddComponent<DebugPlayer>();
 				debugPlayer.transform.parent = rc.transform;
@@ -125,7 +121,6 @@ public class DebugToolTests
 			Application.LoadLevel("Menu");
 			Engine.RunFrames(1);
 			RaceDriveTests.RemoveSuppliedPrefabs();
-			Resources.TestPrefabs.Remove(overlayPath);
 			Race.current = before;
 			CarManager.Instance.CurrentPlayerCarId = currentCar;
 			TutorialManager.Instance.DebugSetStep(step);

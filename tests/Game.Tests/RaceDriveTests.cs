@@ -61,7 +61,15 @@ public class RaceDriveTests
 		ambient.carrierSource = ambient.gameObject.AddComponent<ImprovedAudioSource>();
 		Supply("Prefabs/_Ambient", ambient);
 		string emblem = "Prefabs/s0" + Race.current.raceData.Tier + "_emblem";
-		Supply(emblem, Resources.Load<EmblemAnimScript>(emblem));
+		var emblemPrefab = Resources.Load<EmblemAnimScript>(emblem);
+		emblemPrefab.anim = emblemPrefab.gameObject.AddComponent<Animation>();
+		Supply(emblem, emblemPrefab);
+		var overlay = Resources.Load<RaceFinishedOverlay>("Prefabs/RaceFinishedOverlay");
+		overlay.resultPic = Add<SpriteRenderer>(overlay, "result");
+		overlay.car = Child(overlay, "car").transform;
+		overlay.carFromPoint = overlay.carToPoint = Child(overlay, "point").transform;
+		overlay.spinGroup = Child(overlay, "spin").transform;
+		Supply("Prefabs/RaceFinishedOverlay", overlay);
 
 		var rc = new GameObject("RaceControl").AddComponent<RaceControl>();
 		var ui = rc.ui = Add<RaceUI>(rc, "RaceUI");
@@ -124,6 +132,10 @@ public class RaceDriveTests
 		end.mainCamera = Child(end, "mainCamera");
 		end.anim = end.gameObject.AddComponent<Animation>();
 		end.winAnim = Child(end, "win");
+		end.loseAnimation = Child(end, "lose");
+		end.emblemCam = Add<Camera>(end, "emblemCam");
+		end.emblemParent = Child(end, "emblemParent").transform;
+		end.raceControl = rc;
 	}
 
 	static void Press(MultiTouchable button)
@@ -180,13 +192,15 @@ public class RaceDriveTests
 			Assert.Equal(new[] { 3, 1, 1 }, new[] { result.perfectShifts, result.earlyShifts, result.lateShifts });
 			Assert.InRange(result.timeMillis, 10000, Race.current.opponentResult.timeMillis - 500);
 			Assert.True(Race.current.HasPlayerWon());
+
+			// The game's own end sequence: end camera, emblem, overlay, "IntersceneLoader", then "Menu".
+			for (int frame = 0; frame < 900 && Application.loadedLevelName != "Menu"; frame++) Engine.Frame(1f / 30);
+			Assert.Equal("Menu", Application.loadedLevelName);
+			Assert.Empty(Engine.Exceptions);
 		}
 		finally
 		{
-			if (rc) Object.Destroy(rc.endCamController.gameObject);
 			Engine.SceneBuilders.Remove("Game_ChinaTown");
-			Application.LoadLevel("Menu");
-			Engine.RunFrames(1);
 			RemoveSuppliedPrefabs();
 			Race.current = before;
 			TutorialManager.Instance.DebugSetStep(step);
