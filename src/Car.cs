@@ -534,6 +534,15 @@ public class Car : MonoBehaviour, ISampleValueBool, ISampleValueFloat
                 }
             }
 
+            // A start or shift of any other grade breaks the player's matching "in a row" streak.
+            if (isPlayer && type != ShiftType.Perfect) {
+                if (currentGearIndex == 0) {
+                    AchievementManager.Instance.ResetStartStreak();
+                } else {
+                    AchievementManager.Instance.ResetShiftStreak();
+                }
+            }
+
             this.shiftToDisplay = type;
             // Records the rating against the gear being left. Index 0 is the launch.
             this.gearShifts[currentGearIndex] = type;

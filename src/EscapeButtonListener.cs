@@ -1,8 +1,9 @@
 using System;
+using MIVEFEN.ExtendedInput;
 using UnityEngine;
 
 /// <summary>
-/// Raises EscapeEvent when the Escape key (Android back) goes down. One listener lives on the
+/// Raises EscapeEvent when the game's Back key (Escape, Android back, the pad's Back button) goes down. One listener lives on the
 /// persistent anchor.
 /// </summary>
 public class EscapeButtonListener : MonoBehaviour
@@ -21,7 +22,7 @@ public class EscapeButtonListener : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape) && EscapeEvent != null)
+        if (GameInput.IsKeyDown(GameKey.Back) && EscapeEvent != null)
         {
             EscapeEvent();
         }

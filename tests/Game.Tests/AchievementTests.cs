@@ -10,9 +10,21 @@ public class AchievementTests
 		return i < 0 ? -1 : long.Parse(data[i + 1]);
 	}
 
-	// Car.ShiftUp reports each perfect start to the manager; the race scene is not needed for that.
+	// The player's launch, graded by Car.ShiftUp from the rev needle (idle or in the perfect band); the race scene
+	// is not needed for that.
+	static void Launch(bool perfect)
+	{
+		var car = new GameObject("player").AddComponent<Car>();
+		car.isPlayer = true;
+		car.Setup(new CarParams { id = "13", upgradeLevels = new UpgradeVals(1, 1, 1, 1, 1, 1, 1) }.Stats, string.Empty);
+		car.SetupEngine(CarManager.Instance.GetCar("13").GetEngineProfile(1));
+		if (perfect) car.DebugSetPerfectStartRPM();
+		car.RaceStarted();
+		Object.Destroy(car.gameObject);
+	}
+
 	[Fact]
-	public void ThirdPerfectStartInARowUnlocks_OfflineTheScoreIsKeptForLater_EnteringAtAchievementManager()
+	public void ThirdPerfectStartInARowUnlocks_AnotherStartBreaksTheRun_OfflineTheScoreIsKeptForLater()
 	{
 		GameStart.Ensure();
 		string before = TutorialTests.FreshSave();
@@ -21,14 +33,14 @@ public class AchievementTests
 			var manager = AchievementManager.Instance;
 			string board = "LEADERBOARD_ID_ALL_PERFECT_STARTS";
 			long kept = SavedScore(board);
-			manager.ResetStartStreak();
-			manager.AddIdealStart();
-			manager.AddIdealStart();
-			manager.ResetStartStreak();
-			manager.AddIdealStart();
-			manager.AddIdealStart();
+			Launch(false);
+			Launch(true);
+			Launch(true);
+			Launch(false);
+			Launch(true);
+			Launch(true);
 			Assert.False(manager.achievements["2"].unlocked);
-			manager.AddIdealStart();
+			Launch(true);
 			Assert.True(manager.achievements["2"].unlocked);
 			Assert.False(manager.achievements["2"].reportedToServices);
 			kept = System.Math.Max(kept, manager.idealStarts);

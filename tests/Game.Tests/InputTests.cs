@@ -56,7 +56,7 @@ public class InputTests
 	}
 
 	// The pad's stick (the stand-in's "Horizontal" axis) moves the selection between two menu
-	// controls; then Back (Escape) closes only the window on top.
+	// controls; then the pad's Back button closes only the window on top.
 	[Fact]
 	public void StickMovesTheSelectionAndBackClosesTheTopWindow()
 	{
@@ -85,7 +85,7 @@ public class InputTests
 
 			below.ShowFor(Notifications.Place.Fuel);
 			top.Show();
-			Input.keysDown.Add(KeyCode.Escape);
+			Input.keysDown.Add(KeyCode.JoystickButton1);
 			Engine.RunFrames(1);
 			Input.keysDown.Clear();
 			Assert.False(top.IsActive());

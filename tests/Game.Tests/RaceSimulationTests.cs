@@ -35,8 +35,9 @@ public class RaceSimulationTests
 		Assert.Equal(2f, sim.FindBestEngineMult(5000));
 		Object.Destroy(sim.gameObject);
 
-		// The difficulty shown for the first tier-1 rival race (target 15351 ms).
-		var raceData = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[0];
+		// The difficulty shown for the half-mile tier-1 rival race: its target is on the quarter-mile scale of the player's simulated time.
+		var raceData = RaceManager.Instance.GetTierData(1).influenceRaceGroup.races[4];
+		Assert.Equal(RaceDistance.Half, raceData.distance);
 		Assert.Equal(RaceDifficulty.Impossible, new Race(raceData, stock).GetRaceDifficulty());
 		Assert.Equal(RaceDifficulty.Easy, new Race(raceData, upgraded).GetRaceDifficulty());
 		Assert.Empty(Engine.Exceptions);
