@@ -20,5 +20,10 @@ public class DataFileTests
 		Assert.NotEqual("#ARGH", StringManager.Get("popup_ok"));
 		Assert.NotEqual("#ARGH", StringManager.Get(tiers[0].bossRaceGroup.races[0].NameId));
 		Assert.Equal("ETC", BuildInfo.textureCompression);
+
+		// Every offered language's translation file parses and holds exactly en.xml's keys.
+		var keys = FileManager.ParseTranslationFile("XML/Translation/en").Keys;
+		foreach (string id in StringManager.supportedLangs)
+			Assert.Equal(keys, FileManager.ParseTranslationFile("XML/Translation/" + id).Keys);
 	}
 }

@@ -63,6 +63,34 @@ public class OptionsTests
 		Assert.Equal(sound, Options.SoundEnabled);
 	}
 
+	// The language list's buttons (LanguageButton calls ChangeLanguage): every offered language loads its translation
+	// and reloads the scene, which takes the pane away; German shows its own text; then back to English.
+	[Fact]
+	public void EveryOfferedLanguageSwitchesAndReloadsTheScene_ThenBackToEnglish()
+	{
+		GameStart.Ensure();
+		string english = StringManager.Get("options_music_on");
+		try
+		{
+			foreach (string id in StringManager.supportedLangs)
+			{
+				var pane = Pane();
+				pane.ChangeLanguage(id);
+				GameStart.Run(0.1f);
+				Assert.Equal(id, StringManager.currentLangId);
+				Assert.True(pane == null, "the scene was not reloaded for " + id);
+				if (id == "de") Assert.Equal("Musik: an", StringManager.Get("options_music_on"));
+			}
+		}
+		finally
+		{
+			Pane().ChangeLanguage("en");
+			GameStart.Run(0.1f);
+		}
+		Assert.Equal(english, StringManager.Get("options_music_on"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Fact]
 	public void UnsupportedLanguageLeavesEnglish_ForcedEnglishKeptAfterReload()
 	{
