@@ -10,7 +10,8 @@ public class InputTests
 	static T Make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 
 	// The throttle item's button (InputBindingItem.PressAction) in the binding window, then one pad
-	// button held; the scene's part is the window's items, labels and overlays.
+	// button held, then a swap with another action's button; the scene's part is the window's
+	// items, labels and overlays.
 	[Fact]
 	public void ReboundThrottleKeyWorksAfterReload()
 	{
@@ -44,6 +45,17 @@ public class InputTests
 			Input.keysDown.Clear();
 			Input.keysDown.Add(KeyCode.JoystickButton9); // the old default no longer throttles
 			Assert.False(GameInput.IsKeyDown(GameKey.Throttle));
+			Input.keysDown.Clear();
+
+			// Shift (the brake item) given ChangeCam's pad button: the window swaps the two.
+			items[1].key = GameKey.Shift;
+			typeof(InputBindingItem).GetMethod("PressAction", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(items[1], null);
+			Input.keysHeld.Add(KeyCode.JoystickButton2);
+			GameStart.Run(1f);
+			Input.keysHeld.Clear();
+			GameInput.Load();
+			Assert.Equal(KeyCode.JoystickButton2, GameInput.GetKey(GameKey.Shift, InputDeviceCode.GamePad));
+			Assert.Equal(KeyCode.JoystickButton3, GameInput.GetKey(GameKey.ChangeCam, InputDeviceCode.GamePad));
 		}
 		finally
 		{

@@ -82,6 +82,7 @@ namespace MIVEFEN.ExtendedInput
         public static void SwapKeys(GameKey key1, GameKey key2, InputDeviceCode device)
         {
             inputKeys.SwapKeys(key1, key2, GetDeviceIndex(device));
+            Save();
         }
 
         /// <summary>

@@ -199,8 +199,7 @@ namespace MIVEFEN.ExtendedInput.Example
             var deviceCode = waitingForKeyboard ? InputDeviceCode.Keyboard : InputDeviceCode.GamePad;
             if (swap)
             {
-                // The swap exchanges the two actions' current keys on the chosen device, and it
-                // only saves when some later call saves.
+                // The swap exchanges the two actions' current keys on the chosen device and saves.
                 GameInput.SwapKeys(swappableKey.Value, waitingForGameKey, deviceCode);
             }
             else
