@@ -31,12 +31,17 @@ public class InputTests
 		window.throttleBind = items[0]; window.brakeBind = items[1]; window.nitroBind = items[2];
 		window.camChangeBind = items[3]; window.pauseBind = items[4];
 		items[0].key = GameKey.Throttle;
-		try
+		// The item's button, then the pad button held until the window takes it.
+		void Rebind(InputBindingItem item, KeyCode held)
 		{
-			typeof(InputBindingItem).GetMethod("PressAction", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(items[0], null);
-			Input.keysHeld.Add(KeyCode.JoystickButton12);
+			typeof(InputBindingItem).GetMethod("PressAction", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, null);
+			Input.keysHeld.Add(held);
 			GameStart.Run(1f);
 			Input.keysHeld.Clear();
+		}
+		try
+		{
+			Rebind(items[0], KeyCode.JoystickButton12);
 			Assert.False(window.IsRebinding());
 
 			GameInput.Load();
@@ -49,10 +54,7 @@ public class InputTests
 
 			// Shift (the brake item) given ChangeCam's pad button: the window swaps the two.
 			items[1].key = GameKey.Shift;
-			typeof(InputBindingItem).GetMethod("PressAction", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(items[1], null);
-			Input.keysHeld.Add(KeyCode.JoystickButton2);
-			GameStart.Run(1f);
-			Input.keysHeld.Clear();
+			Rebind(items[1], KeyCode.JoystickButton2);
 			GameInput.Load();
 			Assert.Equal(KeyCode.JoystickButton2, GameInput.GetKey(GameKey.Shift, InputDeviceCode.GamePad));
 			Assert.Equal(KeyCode.JoystickButton3, GameInput.GetKey(GameKey.ChangeCam, InputDeviceCode.GamePad));
