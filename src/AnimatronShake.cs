@@ -25,7 +25,7 @@ public class AnimatronShake : AnimatronBehaviour {
 
   protected override void AnimOnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
     // On looping states normalizedTime passes 1, so the curves' wrap modes decide the values.
-    float normalizedTime = shakePositionPower.Evaluate(stateInfo.normalizedTime);
+    float normalizedTime = stateInfo.normalizedTime;
     shakeCam.positionShakeRange = new Vector3(shakePositionPower.Evaluate(normalizedTime) * positionMultiplier.x, shakePositionPower.Evaluate(normalizedTime) * positionMultiplier.y, shakePositionPower.Evaluate(normalizedTime) * positionMultiplier.z);
     shakeCam.rotationShakeRange = new Vector3(shakeRotationPower.Evaluate(normalizedTime) * rotationMultiplier.x, shakeRotationPower.Evaluate(normalizedTime) * rotationMultiplier.y, shakeRotationPower.Evaluate(normalizedTime) * rotationMultiplier.z);
   }
