@@ -96,9 +96,10 @@ public class BossRaceGroup : RaceGroup<BossRaceData>
             stepsInThisBoss = this.CurrentTotalStep - bossStepTotals[boss - 1];
         }
 
+        bool isLast = CurrentTotalStep >= MaxStep - 1;
         CurrentTotalStep++;
-        // isLast is set from the step after the decrement is undone, not the decremented one.
-        return new BossCompletion(stepsInThisBoss, bossStepCounts[boss], CurrentTotalStep >= MaxStep - 1);
+        // isLast is set from the decremented step, i.e. the race just completed.
+        return new BossCompletion(stepsInThisBoss, bossStepCounts[boss], isLast);
     }
 
     public BossCompletion GetCurrentBossCompletion()
