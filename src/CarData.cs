@@ -132,12 +132,15 @@ public class CarData
 	{
 		EngineProfile prof = null;
 		
-		// The loop runs from the last profile down to the first, so the lowest-index profile whose
+		// The loop runs from the last profile down to the first, so the highest-index profile whose
 		// upgradeLevel is at or below engineLevel wins. The result is null if none qualifies.
 		for(int i = engineProfiles.Length - 1; i >= 0; i --)
 		{
 			if(engineProfiles[i].upgradeLevel <= engineLevel)
+			{
 				prof = engineProfiles[i];
+				break;
+			}
 		}
 		
 		return prof;
