@@ -625,7 +625,7 @@ public class CarManager : MonoBehaviour
 		}
 
 		if(pendingDeliveries.Count > 0)
-			RefreshPendingDeliveryTime();
+			RefreshPendingDeliveryTime(true);
 	}
 
 	public void AutoAdjustCurrentPlayerCar(int underRating)
@@ -818,7 +818,7 @@ public class CarManager : MonoBehaviour
 			PlayerCar car = carKeyVal.Value;
 			// Reports each finished wait once and clears both flags so the same wait is not
 			// reported again.
-			if((car.deliveryWasActive && car.IsBeingDelivered) || car.reportToAnalytics)
+			if((car.deliveryWasActive && !car.IsBeingDelivered) || car.reportToAnalytics)
 			{
 				car.deliveryWasActive = false;
 				car.reportToAnalytics = false;
