@@ -69,6 +69,7 @@ public class CarShowcase : MonoBehaviour {
 
     int currentTier;
     List<string> owners = new List<string>();
+    bool buyBoatPlaying;
 
     #endregion
 
@@ -81,6 +82,13 @@ public class CarShowcase : MonoBehaviour {
 
     void OnDisable()
     {
+        if (buyBoatPlaying)
+        {
+            buyBoatPlaying = false;
+            MenuControl.InputSuppressed = false;
+            buyBoatRig.SetActive(false);
+            cam.gameObject.SetActive(true);
+        }
         ClearModel();
     }
 
@@ -243,10 +251,12 @@ public class CarShowcase : MonoBehaviour {
 		
 		// Input stays suppressed for the whole length of the clip.
 		MenuControl.InputSuppressed = true;
+		buyBoatPlaying = true;
 
         yield return new WaitForSeconds(buyBoatAnim[clipName].clip.length);
 		
 		MenuControl.InputSuppressed = false;
+		buyBoatPlaying = false;
 
         buyBoatRig.SetActive(false);
         cam.gameObject.SetActive(true);
