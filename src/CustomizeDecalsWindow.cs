@@ -85,8 +85,8 @@ public class CustomizeDecalsWindow : MonoBehaviour
         }
         for (int j = 0; j < colorIds.Length; j++)
         {
-            // The sprite colour is looked up by loop index j, not by colorIds[j].
-            colorPicker.SetSpriteColor(j, CarManager.Instance.GetColor(j).bodyColor);
+            // The sprite colour is looked up by colorIds[j], the car's actual colour id.
+            colorPicker.SetSpriteColor(j, CarManager.Instance.GetColor(colorIds[j]).bodyColor);
         }
         // Only one of the decal and part-group cyclers is shown; hasPartGroups, set by
         // LoadPartGroups, decides which.
@@ -289,9 +289,8 @@ public class CustomizeDecalsWindow : MonoBehaviour
         if (colorIds.Length != 0)
         {
             currentColorIndex = change;
-            // Wraps into 0..8, which assumes at least nine colour ids; a shorter colorIds array
-            // would index out of range.
-            currentColorIndex = Helper.ClampRepeat(currentColorIndex, 0, 8);
+            // Wraps into the nine swatches, or fewer when the car has fewer colour ids.
+            currentColorIndex = Helper.ClampRepeat(currentColorIndex, 0, Mathf.Min(colorIds.Length - 1, 8));
             Showcase.SetCurrentCarColorId(colorIds[currentColorIndex]);
             currentPlayerCar.SetColorId(colorIds[currentColorIndex]);
             colorPicker.currentColorId = colorIds[currentColorIndex];

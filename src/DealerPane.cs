@@ -533,14 +533,17 @@ public class DealerPane : Pane, ICarChanger {
 
   void LoadColors(int[] colorIds) {
     this.colorIds = colorIds;
+    for (int i = 0; i < colorIds.Length; i++) {
+      colorPicker.SetSpriteColor(i, CarManager.Instance.colors[colorIds[i]].bodyColor);
+    }
   }
 
   void ChangeColor(int change) {
     if (colorIds.Length != 0) {
       currentColorIndex = change;
-      // The value passed in is treated as an absolute index and wrapped into 0 to 8. That is also
-      // used as an index into colorIds, so colorIds needs nine entries.
-      currentColorIndex = Helper.ClampRepeat(currentColorIndex, 0, 8);
+      // The value passed in is treated as an absolute index and wrapped into the nine swatches,
+      // or fewer when the car has fewer colour ids.
+      currentColorIndex = Helper.ClampRepeat(currentColorIndex, 0, Mathf.Min(colorIds.Length - 1, 8));
 
       if (CarManager.Instance.IsCarOwned(currentCar.id)) {
         PlayerCar playerCar = CarManager.Instance.GetPlayerCar(currentCar.id);
