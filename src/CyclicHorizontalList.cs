@@ -48,8 +48,8 @@ public class CyclicHorizontalList : HorizontalScrollList
 			MoveItemBy(items[i], -length);
 		}
 
-		rightElementIndex = Count / 2 + 1;
-		leftElementIndex = Count / 2 + 2;
+		rightElementIndex = Mathf.Min(Count / 2 + 1, Count - 1);
+		leftElementIndex = rightElementIndex + 1 < Count ? rightElementIndex + 1 : 0;
 	}
 
 	private void CheckForImbalance()
