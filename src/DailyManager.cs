@@ -88,11 +88,10 @@ public class DailyManager : MonoBehaviour{
 		if (DaysFromStart == 0) {
 			ResetChain ();
 		}
+		// A race, won or lost, clears today, so skipping tomorrow is what triggers a reset in Refresh.
 		ClearedDay = DaysFromStart;
 		if (won) {
 			states [DaysFromStart] = DailyState.Completed;
-			// A win clears today, so skipping tomorrow is what triggers a reset in Refresh.
-			ClearedDay = DaysFromStart + 1;
 			// A win locks racing until midnight; a loss uses the race's own cooldown instead.
 			CooldownSeconds = SecondsUntilDayEnd;
 		} else {
@@ -118,9 +117,9 @@ public class DailyManager : MonoBehaviour{
 
 	void Refresh(){
 		int day = DaysFromStart;
-		// Missing a whole day, or finishing every race with no cooldown left, starts the chain
-		// over.
-		if (day > (ClearedDay + 1) || AreAllWon() && CooldownSeconds <= 0) {
+		// Missing a whole day, running past the last race, or finishing every race with no
+		// cooldown left, starts the chain over.
+		if (day > (ClearedDay + 1) || day >= GetMaxStep() || AreAllWon() && CooldownSeconds <= 0) {
 			Reset ();
 		} else {
 			if(day < GetMaxStep() && states[day] == DailyState.Inactive){

@@ -18,11 +18,11 @@ public class DailyRaceTests
 	}
 
 	// The player comes back a day later: the saved dates (start and cooldown) lie one day further back.
-	static void NextDay()
+	static void NextDay(bool cooldownPassed = true)
 	{
 		string[] parts = PlayerPrefs.GetString("Daily").Split(';');
 		parts[0] = (long.Parse(parts[0]) - TimeSpan.TicksPerDay).ToString();
-		if (parts[2] != "0") parts[2] = (long.Parse(parts[2]) - TimeSpan.TicksPerDay).ToString();
+		if (cooldownPassed && parts[2] != "0") parts[2] = (long.Parse(parts[2]) - TimeSpan.TicksPerDay).ToString();
 		PlayerPrefs.SetString("Daily", string.Join(";", parts));
 		Reload();
 	}
@@ -74,6 +74,14 @@ public class DailyRaceTests
 			Assert.StartsWith("43", SavedDays);
 			Assert.InRange(Daily.CooldownSeconds, 1, 24 * 3600);
 			Assert.False(Daily.IsCurrentRaceRepeated());
+
+			// The last race of the chain lost just before midnight: after midnight, with the loss's
+			// cooldown still running, the chain starts over.
+			Daily.DebugSetDay(Daily.GetMaxStep() - 1);
+			Race(false);
+			NextDay(false);
+			Assert.Equal(0, Daily.CurrentRaceIndex);
+			Assert.Equal(DailyState.Active, Daily.GetStateForDay(0));
 			Assert.Equal(errors, Engine.Exceptions.Count);
 		}
 		finally
