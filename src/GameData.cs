@@ -524,7 +524,7 @@ public class GameData
 					gear.maxSpeed = gearSpeed;
 					if (gearData.Count > 0)
 					{
-						EngineProfile.GearData lastGear = gearData[j - 4];
+						EngineProfile.GearData lastGear = gearData[gearData.Count - 1];
 						// Each gear starts at half the previous gear's top speed, so after a 100
 						// top speed the next gear starts at 50.
 						gear.minSpeed = (lastGear.maxSpeed * 0.5f);
