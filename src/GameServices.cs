@@ -560,11 +560,21 @@ public static class GameServices
             LoadSnapshot();
         }
         
-        Loader.instance.LoadManualStart();
+        if (Loader.instance != null)
+        {
+            Loader.instance.LoadManualStart();
+        }
         
         if (PlayerAuthdEvent != null)
         {
             PlayerAuthdEvent();
+        }
+        
+        System.Action pending = afterSignInEvent;
+        afterSignInEvent = null;
+        if (pending != null)
+        {
+            pending();
         }
         
         TryReportSavedAchieves();
