@@ -63,5 +63,7 @@ public class GameSimulatorGUI : MonoBehaviour {
                 maxString.AppendLine();
             }
         }
+        Debug.Log("Sim times (no upgrades):\n" + normalString);
+        Debug.Log("Sim times (max upgrades):\n" + maxString);
     }
 }
