@@ -336,8 +336,10 @@ public class DealerPane : Pane, ICarChanger {
     for (int i = 0; i < paginationDots.Length; i++) {
       paginationDots[i].sprite=MenuSprites.Instance.paginationWhite;
     }
-    // index must be below paginationDots.Length, or this line throws.
-    paginationDots[index].sprite=MenuSprites.Instance.paginationDark;
+    // Cars past the last dot leave every dot light.
+    if (index < paginationDots.Length) {
+      paginationDots[index].sprite=MenuSprites.Instance.paginationDark;
+    }
   }
 
   void ShowCar(CarData car) {

@@ -201,9 +201,11 @@ public class GaragePane : Pane, ICarChanger
 				paginationDots[i].gameObject.SetActive(false);
 			}
 		}
-		// This runs even for an empty list, so currentCarIndex must still be a valid dot index
-		// when there are no cars.
-		paginationDots[currentCarIndex].sprite = MenuSprites.Instance.paginationDark;
+		// Cars past the last dot leave every dot light.
+		if (currentCarIndex < paginationDots.Length)
+		{
+			paginationDots[currentCarIndex].sprite = MenuSprites.Instance.paginationDark;
+		}
 	}
 	
 	private void ShowCurrentCar ()
