@@ -9,8 +9,8 @@ public class HorizontalItemSpacer : MonoBehaviour {
 	public void Refresh(){
 		var dif = maxX - minX;
 		for(int i = 0; i < items.Length; i++){
-			// Spreads items evenly from minX to maxX; with a single item the divisor is zero.
-			items[i].SetLocalPositionX(minX + dif / (items.Length - 1) * i);
+			// Spreads items evenly from minX to maxX; a single item sits at minX.
+			items[i].SetLocalPositionX(minX + dif / Mathf.Max(1, items.Length - 1) * i);
 		}
 	}
 

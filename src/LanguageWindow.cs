@@ -43,11 +43,10 @@ public class LanguageWindow : MonoBehaviour
 
 	private void Resize ()
 	{
-		// Needs at least two rows and two buttons per row; with one, the divisor is zero and
-		// positions become infinite or NaN.
-		float ydist = (maxUpLeft.position.y - maxDownRight.transform.position.y) / (buttons.Count - 1);
+		// A single row sits at the top and a single button at the left edge.
+		float ydist = (maxUpLeft.position.y - maxDownRight.transform.position.y) / Mathf.Max(1, buttons.Count - 1);
 		for (int i = 0; i < buttons.Count; i++) {
-			float xdist = (maxDownRight.position.x - maxUpLeft.position.x) / (buttons [i].Length - 1);
+			float xdist = (maxDownRight.position.x - maxUpLeft.position.x) / Mathf.Max(1, buttons [i].Length - 1);
 			for (int j = 0; j < buttons[i].Length; j ++) {
 				Vector3 pos = maxUpLeft.position - new Vector3 (0, ydist * i, 0);
 				pos = pos + new Vector3 (xdist * j, 0, 0);
