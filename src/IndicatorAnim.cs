@@ -43,6 +43,7 @@ public class IndicatorAnim : MonoBehaviour {
         initialScale = transform.localScale;
         scale = initialScale * maxScale;
 
+        StopCoroutine("Animation");
         StartCoroutine("Animation");
     }
 
