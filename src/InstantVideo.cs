@@ -66,7 +66,7 @@ public class InstantVideo : MonoBehaviour {
         isVisible = true;
         iTween.Stop(gameObject);        
         // Slides in with an overshoot over one second, then calls SetVisibleState(true).
-        iTween.MoveTo(gameObject, iTween.Hash("position", targetAnchor.transform.localPosition, "time", 1f, "easetype", iTween.EaseType.easeOutBack, "oncompletetarget", gameObject, "oncomplete", "SetVisibleState", "oncompleteparams", true));        
+        iTween.MoveTo(gameObject, iTween.Hash("position", targetAnchor.transform.localPosition, "islocal", true, "time", 1f, "easetype", iTween.EaseType.easeOutBack, "oncompletetarget", gameObject, "oncomplete", "SetVisibleState", "oncompleteparams", true));        
         isMoving = true;
     }
 
@@ -96,7 +96,7 @@ public class InstantVideo : MonoBehaviour {
         if (!instant)
         {                       
             iTween.Stop(gameObject);
-            iTween.MoveTo(gameObject, iTween.Hash("position", initPos, "time", 1f, "easetype", iTween.EaseType.easeInBack, "oncompletetarget", gameObject, "oncomplete", "SetVisibleState", "oncompleteparams", false));
+            iTween.MoveTo(gameObject, iTween.Hash("position", initPos, "islocal", true, "time", 1f, "easetype", iTween.EaseType.easeInBack, "oncompletetarget", gameObject, "oncomplete", "SetVisibleState", "oncompleteparams", false));
             isMoving = true;
         }
         else
