@@ -79,7 +79,7 @@ namespace MIVEFEN.Helpers
             if (Input.GetMouseButton(0) && !clickRegistered)
             {
                 if (hideLoaderBackground)
-                { UserCkick(); }
+                { clickRegistered = true; UserCkick(); }
                 else
                 {
                     SwitchToState("hideLoaderBackground");
