@@ -30,7 +30,7 @@ namespace MIVEFEN.Helpers
             // The start pose is taken once on enter, so every update blends from the same origin
             // and not from the previous frame's pose.
             startPosition = myObject.position;
-            startRotation = myObject.localRotation;
+            startRotation = myObject.rotation;
         }
 
 
