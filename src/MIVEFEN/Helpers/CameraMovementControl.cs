@@ -20,6 +20,7 @@ namespace MIVEFEN.Helpers
 
         private float lastPosX;
         private float lastVelocity;
+        private int samples;
         private Vector3 currentVelocity;
 
 
@@ -38,8 +39,17 @@ namespace MIVEFEN.Helpers
             if (target)
             {
                 Vector3 wantedPos = target.position;
+                if (samples == 0)
+                {
+                    lastPosX = target.position.x;
+                }
                 deltaPos = target.position.x - lastPosX;
                 velocity = deltaPos / Time.fixedDeltaTime;
+                if (samples < 2)
+                {
+                    lastVelocity = velocity;
+                    samples++;
+                }
                 // Example: x speed rising from 0 to 1 per second within a 0.02 s step gives
                 // acceleration 50; with multiplier 1 the goal sits 50 units toward -x.
                 acceleration = (velocity - lastVelocity) / Time.fixedDeltaTime;
@@ -60,8 +70,8 @@ namespace MIVEFEN.Helpers
 
 
                 transform.position = Vector3.SmoothDamp(transform.position, wantedPos, ref currentVelocity, smoothTime, maxSpeed, Time.fixedDeltaTime);
-                // Stored after use so the next step differences against this one; both start at 0,
-                // so the first step treats the target's whole x as movement.
+                // Stored after use so the next step differences against this one; the first two steps
+                // seed them from the target, so no startup movement is assumed.
                 lastPosX = target.position.x;
                 lastVelocity = velocity;
             }

@@ -16,6 +16,7 @@ namespace MIVEFEN.Helpers
         private void Start()
         {
             _t = this.transform;
+            lastPosition = _t.position;
         }
 
         private void FixedUpdate()
