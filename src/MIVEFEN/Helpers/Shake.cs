@@ -20,17 +20,17 @@ namespace MIVEFEN.Helpers
 
         private bool CheckForErrors()
         {
-            if (objectToSample != null)
+            if (objectToSample == null)
             {
-                return false;
+                return true;
             }
 
             if (shakeCamScript == null)
             {   
-                return false;
+                return true;
             }
 
-            return true;
+            return false;
         }
         
         protected bool GetValueFromScript(out bool boolValue)
