@@ -225,7 +225,7 @@ public class MainPane : Pane
 		// later moves it away from that position.
 		if (!buttonBarInitialized)
 		{
-			initialBarPos = buttonBar.position;
+			initialBarPos = buttonBar.localPosition;
 			buttonBarInitialized = true;
 		}
 	}
