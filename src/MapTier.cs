@@ -124,7 +124,9 @@ public class MapTier : MonoBehaviour {
 				masterItem.text.gameObject.SetActive(false);
 
 				if (!raceGroup.isUnlocked) {
-					masterItem.emblem.SetActive(false);
+					if (masterItem.emblem) {
+						masterItem.emblem.SetActive(false);
+					}
 					masterItem.SetActive(false);
 				}
 				break;
