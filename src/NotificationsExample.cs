@@ -77,7 +77,7 @@ public class NotificationsExample : NotificationsBase<NotificationsExample>
 
         if (GUIGrid.Button(counter++, lineCounter, "Set new\n notif"))
         {
-            SetNotification(new Notification(1, "notif_icon_id|notif_id", new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second + 5),0, "example_status", "example_title", "example_content", true, "custom_sound", false));
+            SetNotification(new Notification(1, "notif_icon_id|notif_id", DateTime.Now.AddSeconds(5),0, "example_status", "example_title", "example_content", true, "custom_sound", false));
         }
 
         if (GUIGrid.Button(counter++, lineCounter, "Set next\nday notif"))
