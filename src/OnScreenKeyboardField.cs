@@ -68,16 +68,13 @@ public class OnScreenKeyboardField : MonoBehaviour {
 
         // Cancel or dismissal closes without firing the done callbacks; only a completed entry
         // calls InputDone.
-        if (!tsk.active || tsk.wasCanceled)
+        if (tsk.done && !tsk.wasCanceled)
+        {
+            InputDone();
+        }
+        if (tsk != null && (!tsk.active || tsk.wasCanceled))
         {
             ToggleKeyboard(false);
-        }
-        else
-        {
-            if (tsk.done)
-            {
-                InputDone();
-            }
         }
     }
 
