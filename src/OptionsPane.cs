@@ -65,6 +65,13 @@ public class OptionsPane : Pane
 			soundLabel.RefreshWithId("options_sound_off");
 		}
 		
+		// The notification icon is optional; when assigned, it is dimmed like the others while
+		// notifications are off.
+		if (notificationIcon)
+		{
+			notificationIcon.SetSpriteAlpha(Options.NotificationsEnabled ? 1f : 0.4f);
+		}
+		
 		// The free fuel button is optional; when assigned, it is hidden once the player has
 		// unlimited fuel.
 		if (freeFuelButton)
