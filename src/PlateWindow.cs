@@ -76,14 +76,14 @@ public class PlateWindow : MonoBehaviour
             return;
         }
         TrimInputAndDisplay();
-        // A closed or cancelled keyboard ends the session without showing confirmation.
-        if (!tsk.active || tsk.wasCanceled)
-        {
-            ToggleKeyboard(false);
-        }
-        else if (tsk.done)
+        // A keyboard closed or cancelled before completion ends the session without showing confirmation.
+        if (tsk.done && !tsk.wasCanceled)
         {
             PlateTextInputFinished();
+        }
+        else if (!tsk.active || tsk.wasCanceled)
+        {
+            ToggleKeyboard(false);
         }
     }
 
