@@ -417,6 +417,7 @@ public static class PlayerData
 			}
 			
 			Level++;
+			Save();
 			ChangedEvent.Fire();
 			return levelData;
 		}

@@ -83,6 +83,9 @@ public class RaceResultsTests
 			GameStart.Run(0.1f);
 			Assert.Equal(level + 1, PlayerData.Level);
 			Assert.True(popup.gameObject.activeSelf);
+			// The awarded level is saved before its popup is collected, so a reload keeps it.
+			PlayerData.Load();
+			Assert.Equal(level + 1, PlayerData.Level);
 
 			popup.Invoke("CollectRewardAction", 0f);
 			GameStart.Run(0.1f);
