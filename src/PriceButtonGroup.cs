@@ -64,6 +64,7 @@ public class PriceButtonGroup : MonoBehaviour
 		else if (!price.HasAnyPrice())
 		{
 			cashButton.SetFree(string.Empty);
+			cashButton.SetActive(true);
 			if ((bool)pointer)
 			{
 				// With a single price, the button sits 177 units right of the pointer, leaving
