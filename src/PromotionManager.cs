@@ -76,9 +76,9 @@ public class PromotionManager : MonoBehaviour
     {
         get
         {
-            // Seconds from the normal promotion start to the next local midnight. Promotions are
-            // chosen again when this is below zero on load.
-            return (int)(DateTime.Now.AddDays(1).Subtract(DateTime.Now.TimeOfDay) - normalPromotionStartDate).TotalSeconds;
+            // Seconds from now to the local midnight that ends the day the normal promotions
+            // started. Promotions are chosen again when this is below zero on load.
+            return (int)(normalPromotionStartDate.Date.AddDays(1) - DateTime.Now).TotalSeconds;
         }
     }
 
