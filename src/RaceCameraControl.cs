@@ -319,6 +319,7 @@ public class RaceCameraControl : MonoBehaviour {
 			{
 				standardCloseCamera.SetActive(false);
 			}
+			altEndCamera.SetActive(true);
 		}
 		else
 		{
