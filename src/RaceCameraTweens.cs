@@ -143,8 +143,8 @@ public class RaceCameraTweens : MonoBehaviour {
 		{
 			pointMove.tf = car.transform.FindChild("FollowPoint");
 		}
-		pointMove.initialVal = pointMove.tf.localPosition.z;
-		cameraMove.initialVal = cameraMove.tf.localPosition.z;
+		pointMove.initialVal = pointMove.tf.localPosition.x;
+		cameraMove.initialVal = cameraMove.tf.localPosition.x;
 		cameraRootRotation.initialVal = cameraRootRotation.tf.localEulerAngles.y;
 
 		pointMove.Setup(AnimMovePoint, shiftAmplitude);
