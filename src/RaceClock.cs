@@ -125,9 +125,8 @@ public class RaceClock : MonoBehaviour
             currentRPM = targetRPM;
         }
 
-        // Unlike ForceRefreshArrow, this moves the arrow along local X by the negated angle value
-        // rather than rotating it.
-        arrow.SetLocalPositionX(-(arrowMinAngle + currentRPM / maxRPM * angleSpread));
+        // Like ForceRefreshArrow, this rotates the arrow about local Z by the angle value.
+        arrow.SetLocalEulerZ(arrowMinAngle + currentRPM / maxRPM * angleSpread);
 
         // After RefreshShiftBar drops the speed to a quarter, it recovers toward arrowSpeed,
         // roughly halving the remaining gap every 0.35 s at steady frame rates.

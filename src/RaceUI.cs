@@ -337,10 +337,10 @@ public class RaceUI : MonoBehaviour, IEscapeBackable
 						tutorialElements.rev.SetActive(false);
 					}
 
-					// This fires every frame while the condition holds; the arrow keeps moving
-					// right 20 units per frame until a shift happens.
+					// Fires once: the arrow is moved right 20 units until the shift moves it back.
 					if (control.state == RaceControl.State.Started &&
-					    focusedCar.CurrentPotentialShiftType == Car.ShiftType.Perfect && focusedCar.GearNum == 1)
+					    focusedCar.CurrentPotentialShiftType == Car.ShiftType.Perfect && focusedCar.GearNum == 1 &&
+					    !tutorialElements.shift.activeSelf)
 					{
 						clock.arrow.transform.position += new Vector3(20, 0, 0);
 						Time.timeScale = 0;
@@ -534,6 +534,8 @@ public class RaceUI : MonoBehaviour, IEscapeBackable
 				if (tutorialStep == TutorialStep.SoloRace)
 				{
 					Time.timeScale = 1;
+					if (tutorialElements.shift.activeSelf)
+						clock.arrow.transform.position -= new Vector3(20, 0, 0);
 					tutorialElements.shift.SetActive(false);
 					if (focusedCar.CurrentPotentialShiftType != Car.ShiftType.Late &&
 					    focusedCar.CurrentPotentialShiftType != Car.ShiftType.Perfect)
