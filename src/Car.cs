@@ -343,7 +343,7 @@ public class Car : MonoBehaviour, ISampleValueBool, ISampleValueFloat
 
     public void RaceStarted() {
 		if (particlesForTier != null) {
-			if (Race.current.RaceVariant != RaceVariant.Daily) {
+			if (Race.current.RaceVariant != RaceVariant.Daily && tier > 0) {
 				particlesForTier [tier - 1].ActiveParticles ();
 			}
         }

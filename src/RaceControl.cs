@@ -259,10 +259,8 @@ public class RaceControl : MonoBehaviour {
         }
         else {
             player.car.boat.SetActive(true);
-            playerAnimator.runtimeAnimatorController = animators[player.car.tier];
 
             opponent.car.boat.SetActive(true);
-            opponentAnimator.runtimeAnimatorController = animators[player.car.tier];
         }
 
         // SETUP PLAYER CAR
@@ -272,6 +270,11 @@ public class RaceControl : MonoBehaviour {
         // SETUP OPPONENT CAR (if any)
 
         SetupOpponent();
+
+        if (race.RaceVariant != RaceVariant.Daily) {
+            playerAnimator.runtimeAnimatorController = animators[player.car.tier];
+            opponentAnimator.runtimeAnimatorController = animators[isSoloRace ? player.car.tier : opponent.car.tier];
+        }
 
         if (race.raceData.Tier == 1) {
             var mat = waterMaterial.GetComponent<MeshRenderer>().material;
@@ -418,8 +421,8 @@ public class RaceControl : MonoBehaviour {
                 opponent.car.positionOffset.SetLocalPositionY(-0.14f);
             }
 
-            if (Race.current.RaceVariant != RaceVariant.Daily)
-                opponent.car.particlesForTier[player.car.tier - 1].gameObject.SetActive(true);
+            if (Race.current.RaceVariant != RaceVariant.Daily && opponent.car.tier > 0)
+                opponent.car.particlesForTier[opponent.car.tier - 1].gameObject.SetActive(true);
             else opponent.car.jetSkiParticles.gameObject.SetActive(true);
 
             isSoloRace = false;
@@ -524,6 +527,7 @@ public class RaceControl : MonoBehaviour {
         }
 
         CheckForMapBlur();
+        CheckEndCameras();
         CheckForFinish();
 
         lastFrameRaceTime = raceTime;
