@@ -22,6 +22,8 @@ public class RacePauseWindow : MonoBehaviour
     public GameObject confirmRestartGroup;
     public GameObject noVidGroup;
 
+    bool tankLayoutApplied;
+
     void Start()
     {
         // Subscribed in Start and removed in OnDestroy, so events still reach this window while it
@@ -43,13 +45,17 @@ public class RacePauseWindow : MonoBehaviour
 
     void Refresh()
     {
-        // Each call moves the buttons to two thirds of their current X again, so repeated
-        // refreshes keep pulling them inward.
+        // The first call with the extension owned moves the buttons to two thirds of their X;
+        // later refreshes leave them where they are.
         if (PlayerData.FuelTankExtension)
         {
             extendButton.SetActive(false);
-            freeFuelbutton.transform.SetLocalPositionX(freeFuelbutton.transform.localPosition.x / 3 * 2);
-            fuelGroup.transform.SetLocalPositionX(fuelGroup.transform.localPosition.x / 3 * 2);
+            if (!tankLayoutApplied)
+            {
+                tankLayoutApplied = true;
+                freeFuelbutton.transform.SetLocalPositionX(freeFuelbutton.transform.localPosition.x / 3 * 2);
+                fuelGroup.transform.SetLocalPositionX(fuelGroup.transform.localPosition.x / 3 * 2);
+            }
         }
     }
     
