@@ -374,8 +374,11 @@ public class RaceUI : MonoBehaviour, IEscapeBackable
 		SetTime(control.GetPlayerRaceTime());
 		SetProgresses(Mathf.Clamp01(control.player.progress), Mathf.Clamp01(control.opponent.progress));
 
-		lastShiftType = focusedCar.CurrentPotentialShiftType;
-		lastGear = focusedCar.GearNum;
+		if (focusedCar)
+		{
+			lastShiftType = focusedCar.CurrentPotentialShiftType;
+			lastGear = focusedCar.GearNum;
+		}
 	}
 
 	public void SetForFinished(bool playerWon)
