@@ -11,6 +11,7 @@ public class RaceUIBoolButton : MultiTouchable
 	public bool isPressed;
 	private bool useKeyBoard;
 	private bool useGamePad;
+	private bool useAccept;
 	private bool selected;
 	public RaceControl control;
 	public GameObject padIcon;
@@ -121,15 +122,17 @@ public class RaceUIBoolButton : MultiTouchable
 			}
 		}
 
-		// While the button is selected, every frame without Accept calls OnTouchUp, which also
-		// releases touch presses.
+		// While the button is selected, Accept presses it; releasing Accept only releases a press
+		// that Accept started.
 		if (MIVEFEN.ExtendedInput.GameInput.IsKeyPressed(MIVEFEN.ExtendedInput.GameKey.Accept) && selected)
 		{
 			OnTouchDown(Vector2.zero);
+			useAccept = true;
 		}
-		else if (!MIVEFEN.ExtendedInput.GameInput.IsKeyPressed(MIVEFEN.ExtendedInput.GameKey.Accept) && selected)
+		else if (!MIVEFEN.ExtendedInput.GameInput.IsKeyPressed(MIVEFEN.ExtendedInput.GameKey.Accept) && useAccept)
 		{
 			OnTouchUp(Vector2.zero);
+			useAccept = false;
 		}
 	}
 }
