@@ -171,10 +171,11 @@ public class ResultsCarAnim : MonoBehaviour
 	}
 
     /// <summary>
-    /// Destroys spawned cars; the fields and currentAnims list are not cleared.
+    /// Destroys spawned cars and empties the currentAnims list; the car fields are not cleared.
     /// </summary>
     public void Clear()
     {
+        currentAnims.Clear();
         if (playerCarModel)
             Destroy(playerCarModel.gameObject);
 		if (opponentCarModel)
