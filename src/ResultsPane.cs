@@ -65,8 +65,8 @@ public class ResultsPane : Pane {
 		
 		PlayerData.FuelTankExtendedEvent += FuelTankExtendedCallback;
 		
-		// Input stays blocked while the intro animation runs; ShowFinished and BottomBarWillAppear
-		// lift it once the skip collider is gone.
+		// Input stays blocked while the intro animation runs; ShowFinished, BottomBarWillAppear and
+		// SkipAction lift it once the skip collider is gone.
 		MenuControl.InputSuppressed = true;
 		
 	}
@@ -75,7 +75,7 @@ public class ResultsPane : Pane {
 		base.ShowFinished ();
 		// If the skip collider is still active the animation is not done, so input stays
 		// suppressed.
-		MenuControl.InputSuppressed = !skipCollider.activeSelf;
+		MenuControl.InputSuppressed = skipCollider.activeSelf;
 	}
 	
 	protected override void WillHide () {
@@ -119,10 +119,18 @@ public class ResultsPane : Pane {
 		
 		yield return new WaitForSeconds(0.5f);
 		
+		if(skippedAlready){
+			yield break;
+		}
+		
 		FillOpponentResult();
 		
 		// Waits for the opponent clip plus the extra delay set on the pane.
 		yield return new WaitForSeconds(opponentDisplay.GetComponent<Animation>().clip.length + timeOffshowOpponentResult);
+		
+		if(skippedAlready){
+			yield break;
+		}
 		
 		
 		rewardAnim.Play();
@@ -157,7 +165,9 @@ public class ResultsPane : Pane {
 		if(race.RaceVariant != RaceVariant.Daily && race.RaceVariant != RaceVariant.Tutorial ){
 			string playerCarId = CarManager.Instance.CurrentPlayerCarId;
 			isPlayerBest = ProfileData.RaceCompleted (race.raceData.distance, race.playerResult.timeMillis,race.raceData.Tier, playerCarId);
-			ProfileData.RaceWonWithCar(playerCarId);
+			if(race.HasPlayerWon()){
+				ProfileData.RaceWonWithCar(playerCarId);
+			}
 		}
 		// Hidden here and revealed by ShowBest after 4 s, or at once on skip.
 		newBest.SetActive(false);
@@ -469,6 +479,7 @@ public class ResultsPane : Pane {
 		}
 		
 		skipCollider.SetActive(false);
+		MenuControl.InputSuppressed = false;
 	}
 
 	void RestartAction(){
