@@ -16,6 +16,7 @@ public class ShiftButton : MultiTouchButton
 	public GameObject throttle;
 	private int currentState;
 	public bool pressable = true;
+	private bool gameKeyHeld;
 
 	/// <summary>
 	/// Shift types collapse to four visual states: 0 very early, 1 early or good, 2 perfect, 3
@@ -117,9 +118,21 @@ public class ShiftButton : MultiTouchButton
 			OnTouchDown(Vector2.zero);
 		}
 
-		if (MIVEFEN.ExtendedInput.GameInput.IsKeyDown(MIVEFEN.ExtendedInput.GameKey.Shift))
+		if (Input.GetKeyUp(KeyCode.B))
+		{
+			OnTouchUp(Vector2.zero);
+		}
+
+		bool gameKeyDown = MIVEFEN.ExtendedInput.GameInput.IsKeyDown(MIVEFEN.ExtendedInput.GameKey.Shift);
+		if (gameKeyDown)
 		{
 			OnTouchDown(Vector2.zero);
 		}
+		else if (gameKeyHeld)
+		{
+			OnTouchUp(Vector2.zero);
+		}
+
+		gameKeyHeld = gameKeyDown;
 	}
 }

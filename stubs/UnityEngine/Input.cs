@@ -9,6 +9,7 @@ namespace UnityEngine
         public static readonly List<Touch> touchList = new List<Touch>();
         public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         public static readonly HashSet<int> mouseButtonsHeld = new HashSet<int>();
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static string[] joystickNames = new string[0];
@@ -20,6 +21,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touchList[index];
         public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static bool GetMouseButton(int button) => mouseButtonsHeld.Contains(button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
