@@ -29,7 +29,7 @@ public class ShowcaseRotator : MonoBehaviour
 		// Scales the drag per frame by frame time; a result past ±3.5 counts as a swipe.
 		rot *= Time.deltaTime;
 
-		if(rot < changeDistance || rot > -changeDistance)
+		if(rot < changeDistance && rot > -changeDistance)
 		{
 			spawner.Rotate (new Vector3 (0, rot * 4f, 0));
 		}
