@@ -1119,7 +1119,12 @@ public class SocialMedia : MonoBehaviour
         {
         }
 
-        FacebookCombo.showGameRequestDialog(new FacebookGameRequestContent { message = message, title = title, data = data, objectId = objectId });
+        var content = new FacebookGameRequestContent { message = message, title = title, data = data, objectId = objectId };
+        if (!string.IsNullOrEmpty(recipent))
+        {
+            content.recipients = new List<string> { recipent };
+        }
+        FacebookCombo.showGameRequestDialog(content);
     }
 
     void OnGUI()

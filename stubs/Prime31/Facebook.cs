@@ -16,6 +16,7 @@ namespace Prime31
         public string title;
         public string data;
         public string objectId;
+        public List<string> recipients;
     }
 
     public class Facebook
