@@ -87,6 +87,7 @@ public class SpritableTextMeshPro : MonoBehaviour
 			index = replacedText.IndexOf(p.pattern);
 
 			if (index != -1) {
+				int markupBefore = CountBefore(replacedText, p.replacement, index);
 				replacedText = replacedText.Replace (p.pattern, p.replacement);
 				SpriteRenderer sprite = CreationHelper.SpawnLocal<SpriteRenderer> (p.prefabPath, transform);
 				pics.Add(sprite);
@@ -95,8 +96,8 @@ public class SpritableTextMeshPro : MonoBehaviour
 				tmPro.ForceMeshUpdate();
 
 				// Each earlier replacement adds markup that is not part of characterInfo, so the
-				// raw string index is moved back for each one.
-				index -= spriteCount*spriteLength;
+				// raw string index is moved back for each one that comes before it.
+				index -= markupBefore*spriteLength;
 
 				TMP_CharacterInfo info1 = tmPro.textInfo.characterInfo[index];
 				TMP_CharacterInfo info3 = tmPro.textInfo.characterInfo[index+2];
@@ -115,6 +116,18 @@ public class SpritableTextMeshPro : MonoBehaviour
 		if (index == -1) {
             tmPro.text = replacedText;
 		}
+	}
+
+	private static int CountBefore(string text, string value, int end)
+	{
+		int count = 0;
+		int at = text.IndexOf(value, StringComparison.Ordinal);
+		while (at != -1 && at < end)
+		{
+			count++;
+			at = text.IndexOf(value, at + value.Length, StringComparison.Ordinal);
+		}
+		return count;
 	}
 
 	public void CleanupSprites()
