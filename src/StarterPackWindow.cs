@@ -236,7 +236,7 @@ public class StarterPackWindow : Window, IEscapeBackable
             unlimitedFuelPack.transform.position = left.position;
         }
 
-        if (carPack.activeSelf && includedItemsCount == 2)
+        if (carPack.activeSelf && !unlimitedFuelPack.activeSelf && includedItemsCount == 2)
         {
             carPack.transform.position = middleLeft.position;
         }
@@ -260,7 +260,7 @@ public class StarterPackWindow : Window, IEscapeBackable
         }
         else if (currencyGroup1.group.activeSelf && includedItemsCount == 3)
         {
-            currencyGroup1.group.transform.position = middle.position;
+            currencyGroup1.group.transform.position = currencyGroup2.group.activeSelf ? middle.position : right.position;
         }
         //#2
         if (currencyGroup2.group.activeSelf && includedItemsCount == 2)
