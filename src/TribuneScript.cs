@@ -71,6 +71,7 @@ public class TribuneScript : MonoBehaviour {
                 yield return null;
 
             }
+            source.Volume = farCameraVolume;
         }
 
         yield return null;
