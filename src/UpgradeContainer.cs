@@ -146,8 +146,8 @@ public class UpgradeContainer : MonoBehaviour
         if (overalTime > 1)
         {
             overalTime = 1f;
-            canWhitewash = false;
-            SetWhite();
+            if (canWhitewash)
+                SetWhite();
         }
         speedMultiplier = speedUp.Evaluate(overalTime);
     }
