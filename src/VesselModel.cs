@@ -38,15 +38,15 @@ public class VesselModel : CarModel
 			// value unchanged.
 			float causSpeed = envSpeed / 25f;
 
-			// envMaterialGlass is read here without its own check, so it must be set whenever
-			// envMaterial is.
+			// envMaterialGlass has its own check, since the glass renderer may be unassigned
+			// while envMaterial is set.
 			if (envMaterial)
 			{
 				envMaterial.SetMatrix("_Rotation", trs);
 				envMaterial.SetFloat("_EnvTimer", -envTimer / 10f);
 				envMaterial.SetFloat("_EnvSidePow", causSpeed);
 
-				envMaterialGlass.SetFloat("_EnvTimer", -envTimer / 10f);
+				if (envMaterialGlass) envMaterialGlass.SetFloat("_EnvTimer", -envTimer / 10f);
 
 				if (causSpeed < 20)
 				{

@@ -54,6 +54,7 @@ public class RaceDriveTests
 			string path = "Prefabs/" + CarManager.Instance.GetCar(id).modelId;
 			var model = Resources.Load<VesselModel>(path);
 			model.bodyGroup = Child(model, "BodyGroup").transform;
+			model.colorableRenderers = new Renderer[] { Add<MeshRenderer>(model, "Body") }; // a boat with no glass
 			Supply(path, model);
 		}
 		var ambient = Resources.Load<AmbientAudio>("Prefabs/_Ambient");
