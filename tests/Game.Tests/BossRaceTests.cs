@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 6 of issue 10: boss races. The results handler (MenuControl.StartFromRaceResults) needs the whole Menu
+/// Boss races. The results handler (MenuControl.StartFromRaceResults) needs the whole Menu
 /// scene, so the test enters at its first call into the managers, RaceManager.RaceFinished; the AfterBossLoader
 /// scene and the boss car pane get the objects their handlers touch.
 /// </summary>

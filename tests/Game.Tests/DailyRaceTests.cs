@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 7 of issue 10: daily races. Starting a race (MenuControl.ProceedWithRace) and its results
+/// Daily races. Starting a race (MenuControl.ProceedWithRace) and its results
 /// (MenuControl.StartFromRaceResults) need the whole Menu scene, so the test enters at their calls into the
 /// managers: Race.SetNewDailyRace and DailyManager.RaceFinished(false) at the start, RaceManager.RaceFinished after.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 4 of issue 10: choosing a race on the map. The map's race button ends in MenuControl.GoRace; the test does the
+/// Choosing a race on the map. The map's race button ends in MenuControl.GoRace; the test does the
 /// Menu scene's part for the fields GoRace and its callees touch (the menu audio's race sound, the info bar's fuel
 /// display, the popups). Refused for want of fuel, GoRace opens the mechanic pane, which needs the pane stack that
 /// MenuControl.Start builds from the whole Menu scene: that case enters at GoRace's fuel check.

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5 of issue 10: race progress. The results handler (MenuControl.StartFromRaceResults) needs the whole
+/// Race progress. The results handler (MenuControl.StartFromRaceResults) needs the whole
 /// Menu scene, so the tests enter at its first call into the managers, RaceManager.RaceFinished.
 /// </summary>
 public class RaceProgressTests
