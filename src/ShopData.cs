@@ -35,8 +35,8 @@ public class ShopData
 	{
 		this.items.Clear();
 		int i = 0;
-		int num = this.rawItems.Length;
-		while (i < num)
+		int count = this.rawItems.Length;
+		while (i < count)
 		{
 			// Dictionary.Add throws on a duplicate id, and a null rawItems array throws here;
 			// unlike special items, regular items are required.
@@ -46,23 +46,23 @@ public class ShopData
 		this.specialItems.Clear();
 		if (this.rawSpecialItems != null)
 		{
-			SpecialItem[] array = this.rawSpecialItems;
-			for (int j = 0; j < array.Length; j++)
+			SpecialItem[] specials = this.rawSpecialItems;
+			for (int j = 0; j < specials.Length; j++)
 			{
-				SpecialItem specialItem = array[j];
-				string text = specialItem.id;
-				if (text != null)
+				SpecialItem specialItem = specials[j];
+				string id = specialItem.id;
+				if (id != null)
 				{
 					// The variant rules are set in code per id. Each cash rule looks at the
 					// premium balance and each premium rule at the cash balance: a player rich in
 					// one currency is offered a bundle of the other. Example for special_iap_1:
 					// 100 premium and 50000 cash gives cash true and premium false, so the cash
 					// variant is offered.
-					if (!(text == "special_iap_1"))
+					if (!(id == "special_iap_1"))
 					{
-						if (!(text == "special_iap_2"))
+						if (!(id == "special_iap_2"))
 						{
-							if (text == "special_iap_3")
+							if (id == "special_iap_3")
 							{
 								specialItem.cashCondition = ((int cash, int prem) => prem > 345);
 								specialItem.premCondition = ((int cash, int prem) => cash > 1000000);
@@ -90,10 +90,10 @@ public class ShopData
 	public ShopData.Item[] GetItemsByType(CurrencyType currencyType)
 	{
 		List<ShopData.Item> list = new List<ShopData.Item>();
-		ShopData.Item[] array = this.rawItems;
-		for (int i = 0; i < array.Length; i++)
+		ShopData.Item[] allItems = this.rawItems;
+		for (int i = 0; i < allItems.Length; i++)
 		{
-			ShopData.Item item = array[i];
+			ShopData.Item item = allItems[i];
 			if (item.type == currencyType)
 			{
 				list.Add(item);
@@ -162,14 +162,14 @@ public class ShopData
 
 		public Reward GetCurrentVariantAmount(int playerCash, int playerPremium)
 		{
-			bool flag = this.cashCondition(playerCash, playerPremium);
-			bool flag2 = this.premCondition(playerCash, playerPremium);
+			bool cashMet = this.cashCondition(playerCash, playerPremium);
+			bool premMet = this.premCondition(playerCash, playerPremium);
 			// When both conditions hold, or neither does, the combo variant is used.
-			if (flag && !flag2)
+			if (cashMet && !premMet)
 			{
 				return this.cashVariantAmount;
 			}
-			if (!flag && flag2)
+			if (!cashMet && premMet)
 			{
 				return this.premiumVariantAmount;
 			}
@@ -178,13 +178,13 @@ public class ShopData
 
 		public string GetCurrentVariantId(int playerCash, int playerPremium)
 		{
-			bool flag = this.cashCondition(playerCash, playerPremium);
-			bool flag2 = this.premCondition(playerCash, playerPremium);
-			if (flag && !flag2)
+			bool cashMet = this.cashCondition(playerCash, playerPremium);
+			bool premMet = this.premCondition(playerCash, playerPremium);
+			if (cashMet && !premMet)
 			{
 				return this.id + "_cash";
 			}
-			if (!flag && flag2)
+			if (!cashMet && premMet)
 			{
 				return this.id + "_gold";
 			}
