@@ -34,24 +34,24 @@ public class ShopItem : MonoBehaviour
 		this.control = control;
 		labelDisplay.RefreshWithId(item.titleId);
 		itemId = item.id;
-		string text = null;
-		int num = 0;
-		int num2 = 0;
+		string currencyTag = null;
+		int amount = 0;
+		int freeAmount = 0;
 		// Cash items pay out cash, and every other type pays premium currency. The free bonus
 		// uses the same currency as the main amount.
 		if (item.type == CurrencyType.Cash)
 		{
-			text = "[cash]";
-			num = item.amount.Cash;
-			num2 = item.freeAmount.Cash;
+			currencyTag = "[cash]";
+			amount = item.amount.Cash;
+			freeAmount = item.freeAmount.Cash;
 		}
 		else
 		{
-			text = "[gowh]";
-			num = item.amount.PremiumCurrency;
-			num2 = item.freeAmount.PremiumCurrency;
+			currencyTag = "[gowh]";
+			amount = item.amount.PremiumCurrency;
+			freeAmount = item.freeAmount.PremiumCurrency;
 		}
-		rewardDisplay.SetText(num.ToString("n0", FormatHelper.numberFormatter));
+		rewardDisplay.SetText(amount.ToString("n0", FormatHelper.numberFormatter));
 		string priceStringFor = StoreManager.GetPriceStringFor(itemId);
 		buttonLabel.tmPro.text = priceStringFor;
 		// No store price is available yet, so the reference cost in USD is shown until the store
@@ -61,14 +61,14 @@ public class ShopItem : MonoBehaviour
 			StoreManager.Initd += StoreInitialized;
 			buttonLabel.SetText(item.referenceCost.ToString() + " USD");
 		}
-		if (num2 == 0)
+		if (freeAmount == 0)
 		{
 			freeGroup.SetActive(value: false);
 		}
 		else
 		{
 			freeGroup.SetActive(value: true);
-			freeDisplay.SetParams(text, num2.ToString("n0", FormatHelper.numberFormatter));
+			freeDisplay.SetParams(currencyTag, freeAmount.ToString("n0", FormatHelper.numberFormatter));
 		}
 		button.roller = roller;
 	}
