@@ -47,12 +47,12 @@ public class ResultsReward : MonoBehaviour
 		sequence.Play();
 		// Shows 0 at once so the old value is not visible during the delay.
 		UpdateCount(0f);
-		float num = animTime - 0.5f;
-		DOTween.To(UpdateCount, 0f, reward, num).SetDelay(delay + 0.5f);
+		float countDuration = animTime - 0.5f;
+		DOTween.To(UpdateCount, 0f, reward, countDuration).SetDelay(delay + 0.5f);
 		Vector3 localScale = rewardDisplay.transform.localScale;
 		Sequence sequence2 = DOTween.Sequence();
-		sequence2.Append(rewardDisplay.transform.DOScale(localScale * 1.5f, num * 0.75f).SetDelay(delay + 0.5f));
-		sequence2.Append(rewardDisplay.transform.DOScale(localScale, num * 0.25f));
+		sequence2.Append(rewardDisplay.transform.DOScale(localScale * 1.5f, countDuration * 0.75f).SetDelay(delay + 0.5f));
+		sequence2.Append(rewardDisplay.transform.DOScale(localScale, countDuration * 0.25f));
 		if ((bool)divider)
 		{
 			// The divider fades in over 0.75 s, starting together with the count.
