@@ -57,16 +57,16 @@ public static class Notifications
 	/// </summary>
 	private static void GetLaunchNotif ()
 	{
-		int num = NotificationsAndroid.GetCurrNum();
-		if (num != 999){
-			if (num == 0) LaunchNotifId="dailyfailed";
-			else if (num == 1) LaunchNotifId="dailycompleted";
-			else if (num == 2) LaunchNotifId="dailyreminder";
-			else if (num == 3) LaunchNotifId="fuelrefill";
-			else if (num == 4) LaunchNotifId="starterpack";
-			else if (num == 5) LaunchNotifId="upgrade";
-			else if (num == 6) LaunchNotifId="car";
-			else if (num == 7) LaunchNotifId="reminder";
+		int notifNumber = NotificationsAndroid.GetCurrNum();
+		if (notifNumber != 999){
+			if (notifNumber == 0) LaunchNotifId="dailyfailed";
+			else if (notifNumber == 1) LaunchNotifId="dailycompleted";
+			else if (notifNumber == 2) LaunchNotifId="dailyreminder";
+			else if (notifNumber == 3) LaunchNotifId="fuelrefill";
+			else if (notifNumber == 4) LaunchNotifId="starterpack";
+			else if (notifNumber == 5) LaunchNotifId="upgrade";
+			else if (notifNumber == 6) LaunchNotifId="car";
+			else if (notifNumber == 7) LaunchNotifId="reminder";
 		}
 	}
 
