@@ -84,10 +84,10 @@ public class MenuButton : Button
 
 	public override void OnTouchDown()
 	{
-		MenuButtonFlash component = base.GetComponent<MenuButtonFlash>();
-		if (component)
+		MenuButtonFlash flash = base.GetComponent<MenuButtonFlash>();
+		if (flash)
 		{
-			component.OnPress();
+			flash.OnPress();
 		}
 		// Presses that start while menu input is disabled are never registered, so their release
 		// does nothing.
@@ -110,10 +110,10 @@ public class MenuButton : Button
 		{
 			if (!this.hasLeftDeadzone)
 			{
-				Vector2 vector = (Vector2)Input.mousePosition - this.initialInput;
+				Vector2 dragDelta = (Vector2)Input.mousePosition - this.initialInput;
 				// x is divided by width and y by height. On 1920×1080 the deadzone is about 178 px
 				// across but 100 px up and down.
-				Vector2 v = new Vector2(vector.x / (float)Screen.width, vector.y / (float)Screen.height);
+				Vector2 v = new Vector2(dragDelta.x / (float)Screen.width, dragDelta.y / (float)Screen.height);
 				if (Vector2.SqrMagnitude(v) > this.deadzoneLength)
 				{
 					this.hasLeftDeadzone = true;
@@ -134,18 +134,18 @@ public class MenuButton : Button
 			base.StartCoroutine("WaitForScreenShoot");
 		}
 		this.wasPressed = false;
-		MenuButtonFlash component = base.GetComponent<MenuButtonFlash>();
-		if (component)
+		MenuButtonFlash flash = base.GetComponent<MenuButtonFlash>();
+		if (flash)
 		{
-			component.OnRelease();
+			flash.OnRelease();
 		}
 	}
 
 	protected virtual bool IsPressValid()
 	{
-		bool flag = !TutorialManager.Instance.IsActionRestricted(this.actionName);
+		bool actionAllowed = !TutorialManager.Instance.IsActionRestricted(this.actionName);
 		// A drag past the deadzone cancels the tap, and the tutorial can block this actionName.
-		return !this.hasLeftDeadzone && flag;
+		return !this.hasLeftDeadzone && actionAllowed;
 	}
 
 	public virtual void SetActive(bool active)
