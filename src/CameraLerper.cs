@@ -77,17 +77,17 @@ public class CameraLerper : MonoBehaviour
     {
         // A temporary copy renders during the blend while the source camera is switched off;
         // Finish destroys it.
-        GameObject gameObject = new GameObject("LerpCam");
-        this.newCam = (Camera)gameObject.AddComponent(typeof(Camera));
+        GameObject lerpCamObject = new GameObject("LerpCam");
+        this.newCam = (Camera)lerpCamObject.AddComponent(typeof(Camera));
         this.newCam.CopyFrom(this.cam);
         this.newCamTransform = ((Component)this.newCam).transform;
         ((Behaviour)this.newCam).enabled = false;
         ((Behaviour)this.newCam).enabled = true;
         ((Behaviour)this.cam).enabled = false;
-        gameObject.AddComponent<GameCamera>();
-        gameObject.AddComponent(typeof(AmplifyColorEffect));
-        AmplifyColorEffect component = (AmplifyColorEffect)gameObject.GetComponent(typeof(AmplifyColorEffect));
-        component.LutTexture = this.palet;
+        lerpCamObject.AddComponent<GameCamera>();
+        lerpCamObject.AddComponent(typeof(AmplifyColorEffect));
+        AmplifyColorEffect colorEffect = (AmplifyColorEffect)lerpCamObject.GetComponent(typeof(AmplifyColorEffect));
+        colorEffect.LutTexture = this.palet;
     }
 
     private void Anim(float progress)
@@ -104,11 +104,11 @@ public class CameraLerper : MonoBehaviour
         Vector3 position = this.targetCamTransform.position;
         // Moves from last step's result by easeCurve(p)*p: at p=0.5 with a curve value of 0.4, it
         // covers 20% of the gap to the target.
-        Vector3 vector3 = Vector3.Lerp(this.lastPos, position, this.easeCurve.Evaluate(progress) * progress);
-        vector3 = Helper.ULerp(this.camTransform.position, vector3, progress);
-        this.newCamTransform.position = vector3;
+        Vector3 newPosition = Vector3.Lerp(this.lastPos, position, this.easeCurve.Evaluate(progress) * progress);
+        newPosition = Helper.ULerp(this.camTransform.position, newPosition, progress);
+        this.newCamTransform.position = newPosition;
         this.newCam.fieldOfView = Helper.ULerp(this.initialFOV, this.targetCam.fieldOfView, progress);
-        this.lastPos = vector3;
+        this.lastPos = newPosition;
     }
 
     private void Anim3(float progress)
@@ -119,9 +119,9 @@ public class CameraLerper : MonoBehaviour
     private Vector3 SmoothApproach(Vector3 pastPosition, Vector3 pastTargetPosition, Vector3 targetPosition, float speed)
     {
         float deltaTime = Time.deltaTime * speed;
-        Vector3 vector3 = (targetPosition - pastTargetPosition) / deltaTime;
-        Vector3 vector31 = pastPosition - pastTargetPosition + vector3;
-        return targetPosition - vector3 + vector31 * Mathf.Exp(-deltaTime);
+        Vector3 targetVelocity = (targetPosition - pastTargetPosition) / deltaTime;
+        Vector3 vector31 = pastPosition - pastTargetPosition + targetVelocity;
+        return targetPosition - targetVelocity + vector31 * Mathf.Exp(-deltaTime);
     }
 
     private void Finish()
