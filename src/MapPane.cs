@@ -125,9 +125,9 @@ public class MapPane : Pane
 			int sessionNumber = GameSessionInfo.sessionNumber;
 			// The rating prompt needs at least half the recent races won: 5 of the last 10 in the
 			// first session, 3 of the last 6 afterwards. A null count skips the prompt.
-			int num = (sessionNumber == 1) ? 10 : 6;
-			int? wonRaceCountIn = GameSessionInfo.GetWonRaceCountIn(num);
-			if (wonRaceCountIn.HasValue && wonRaceCountIn.Value >= num / 2)
+			int recentRaceCount = (sessionNumber == 1) ? 10 : 6;
+			int? wonRaceCountIn = GameSessionInfo.GetWonRaceCountIn(recentRaceCount);
+			if (wonRaceCountIn.HasValue && wonRaceCountIn.Value >= recentRaceCount / 2)
 			{
 				base.StartCoroutine("WaitForRater");
 			}
@@ -418,10 +418,10 @@ public class MapPane : Pane
 	{
 		base.Refresh();
 		this.raceInfoBar.Refresh();
-		MapTier[] array = this.tiers;
-		for (int i = 0; i < array.Length; i++)
+		MapTier[] mapTiers = this.tiers;
+		for (int i = 0; i < mapTiers.Length; i++)
 		{
-			MapTier mapTier = array[i];
+			MapTier mapTier = mapTiers[i];
 			mapTier.Refresh();
 		}
 		this.SetupDailyRefresh();
@@ -472,8 +472,8 @@ public class MapPane : Pane
 
 	private void InformAboutNewModes()
 	{
-		int num = this.currentTierIndex + 1;
-		switch (num)
+		int tierNumber = this.currentTierIndex + 1;
+		switch (tierNumber)
 		{
 		case 2:
 		{
