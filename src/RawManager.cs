@@ -95,8 +95,8 @@ public class RawManager {
 			GameData.instance.LoadGears(interactionsArray);
 		}
 		if (GUIGrid.Button(startColumn+9, startRow+1, "Get parts\nfrom raw")) {
-			string[][] array = FileManager.GetMatrixFromTSVFile("Assets/Resources/Raw/partgroups.tsv");
-			GameData.instance.LoadPartGroupsFrowRaw(array);
+			string[][] table = FileManager.GetMatrixFromTSVFile("Assets/Resources/Raw/partgroups.tsv");
+			GameData.instance.LoadPartGroupsFrowRaw(table);
 		}
 
 		// TEXTS
@@ -106,12 +106,12 @@ public class RawManager {
 			FileManager.CreateTranslationFromRaw();
 		}
 		if (GUIGrid.Button(startColumn+1, startRow+2, "Save shop\nfrom raw")) {
-			string[][] array = FileManager.GetMatrixFromTSVFile("Assets/Resources/Raw/shopstarterpacks.tsv");
+			string[][] table = FileManager.GetMatrixFromTSVFile("Assets/Resources/Raw/shopstarterpacks.tsv");
 			// Starter packs are loaded before the shop table, and both are imported from one
 			// click.
-			GameData.instance.LoadStarterPacksFromRaw(array);
-			array = FileManager.GetMatrixFromTSVFile("Assets/Resources/Raw/shop.tsv");
-			GameData.instance.LoadShopFromRaw(array);
+			GameData.instance.LoadStarterPacksFromRaw(table);
+			table = FileManager.GetMatrixFromTSVFile("Assets/Resources/Raw/shop.tsv");
+			GameData.instance.LoadShopFromRaw(table);
 		}
 
 		// CODE
