@@ -42,8 +42,8 @@ public class ChangeableStatDisplay : StatDisplay
 			valueDisplay.transform.localScale = Vector3.one * startScale;
 			valueDisplay.transform.position = new Vector3(valueDisplay.transform.position.x, startHeight, valueDisplay.transform.position.z);
 			// The change text shows the resulting value, not the delta: 120 with +15 shows 135.
-			int num = currentValue + changeValue;
-			changeDisplay.SetText(num.ToString("n0", FormatHelper.numberFormatter));
+			int newValue = currentValue + changeValue;
+			changeDisplay.SetText(newValue.ToString("n0", FormatHelper.numberFormatter));
 			// XOR flips the meaning when lowerIsBetter, so a positive change on such a stat is
 			// drawn red with a down arrow.
 			changeDisplay.tmPro.color = ((((changeValue > 0) ^ lowerIsBetter) ? improvementColor : regressionColor));
@@ -55,15 +55,15 @@ public class ChangeableStatDisplay : StatDisplay
 			valueDisplay.transform.position = new Vector3(valueDisplay.transform.position.x, startHeight - heightOffset, valueDisplay.transform.position.z);
 		}
 		float range = maxValue - minValue;
-		float num2 = Helper.ProgressWithinBounds(currentValue, minValue, maxValue);
-		float num3 = (changeValue < 0) ? ((float)(-changeValue) / range) : 0f;
+		float progress = Helper.ProgressWithinBounds(currentValue, minValue, maxValue);
+		float decrease = (changeValue < 0) ? ((float)(-changeValue) / range) : 0f;
 		if (!lowerIsBetter)
 		{
-			num2 -= num3;
+			progress -= decrease;
 		}
 		else
 		{
-			num2 -= num3;
+			progress -= decrease;
 		}
 	}
 
