@@ -33,11 +33,11 @@ public class EngineProfile  {
     /// limits are not included.
     /// </summary>
     public float[][] GetGearData() {
-        float[][] array = new float[gearData.Length][];
-        for (int i = 0; i < array.Length; i++) {
-            array[i] = gearData[i].GetArray();
+        float[][] rows = new float[gearData.Length][];
+        for (int i = 0; i < rows.Length; i++) {
+            rows[i] = gearData[i].GetArray();
         }
-        return array;
+        return rows;
     }
 
     public override string ToString() {
