@@ -121,11 +121,11 @@ public class MechanicPane : Pane
 			this.fuelGroup.SetActive(false);
 			// Without remaining mechanic races the buy buttons are shown; buttons must not
 			// outnumber helpDatas.
-			bool flag = PlayerData.MechanicRaces <= 0;
+			bool noMechanicRaces = PlayerData.MechanicRaces <= 0;
 			this.mainGroup.SetActive(true);
-			this.mechActiveGroup.SetActive(!flag);
-			this.mechInactiveGroup.SetActive(flag);
-			if (!flag)
+			this.mechActiveGroup.SetActive(!noMechanicRaces);
+			this.mechInactiveGroup.SetActive(noMechanicRaces);
+			if (!noMechanicRaces)
 			{
 				this.racesLeftDisplay.SetText(PlayerData.MechanicRaces.ToString());
 			}
