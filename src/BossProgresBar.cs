@@ -24,17 +24,17 @@ public class BossProgresBar : MonoBehaviour
 		for (int i = 1; i < maxLength; i++)
 		{
 			Vector3 position = this.hole.transform.position + new Vector3((float)(29 * i), 0f, 0f);
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.hole, position, this.hole.transform.rotation) as GameObject;
-			gameObject.transform.parent = base.transform;
-			this.holes.Add(gameObject);
+			GameObject newHole = UnityEngine.Object.Instantiate(this.hole, position, this.hole.transform.rotation) as GameObject;
+			newHole.transform.parent = base.transform;
+			this.holes.Add(newHole);
 		}
 		for (int j = 0; j < step; j++)
 		{
 			// Each dot sits -0.1 on z from its hole.
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(this.dot, this.holes[j].transform.position + new Vector3(0f, 0f, -0.1f), this.dot.transform.rotation) as GameObject;
-			gameObject2.transform.parent = base.transform;
-			gameObject2.SetActive(true);
-			this.dots.Add(gameObject2);
+			GameObject newDot = UnityEngine.Object.Instantiate(this.dot, this.holes[j].transform.position + new Vector3(0f, 0f, -0.1f), this.dot.transform.rotation) as GameObject;
+			newDot.transform.parent = base.transform;
+			newDot.SetActive(true);
+			this.dots.Add(newDot);
 		}
 	}
 
