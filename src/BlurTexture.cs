@@ -51,10 +51,10 @@ public class BlurTexture
 
 	private void ChangeCameraBlendScriptActivation(bool value)
 	{
-		CameraBlendScript[] array = (CameraBlendScript[])UnityEngine.Object.FindObjectsOfType(typeof(CameraBlendScript));
-		for (int i = 0; i < array.Length; i++)
+		CameraBlendScript[] blendScripts = (CameraBlendScript[])UnityEngine.Object.FindObjectsOfType(typeof(CameraBlendScript));
+		for (int i = 0; i < blendScripts.Length; i++)
 		{
-			CameraBlendScript cameraBlendScript = array[i];
+			CameraBlendScript cameraBlendScript = blendScripts[i];
 			cameraBlendScript.enabled = value;
 		}
 	}
