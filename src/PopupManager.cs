@@ -243,8 +243,8 @@ public class PopupManager : MonoBehaviour
 		else
 		{
 			string arg = (reward.Cash <= 0) ? "[gold]" : "[cash]";
-			int num = (reward.Cash <= 0) ? reward.PremiumCurrency : reward.Cash;
-			cleanPopup.SetBody("popup_iap", arg, num.ToString("n0", FormatHelper.numberFormatter));
+			int amount = (reward.Cash <= 0) ? reward.PremiumCurrency : reward.Cash;
+			cleanPopup.SetBody("popup_iap", arg, amount.ToString("n0", FormatHelper.numberFormatter));
 		}
 		cleanPopup.SetButtons(new PopupButtonParams(PopupButton.Variant.Green, null, true, "popup_ok"));
 	}
