@@ -60,8 +60,8 @@ public class PriceButton : MenuButton
 			display.transform.SetLocalPositionX(textInitialX);
 		}
 		sprite.gameObject.SetActive(true);
-		int num = (currency != 0) ? price.PremiumCurrency : price.Cash;
-		display.SetText(num.ToString("n0", FormatHelper.numberFormatter));
+		int amount = (currency != 0) ? price.PremiumCurrency : price.Cash;
+		display.SetText(amount.ToString("n0", FormatHelper.numberFormatter));
 		// Formatted prices of 10 or more characters would overlap the icon, so the icon shifts
 		// left by 10 units.
 		if (display.tmPro.text.Length >= 10)
