@@ -29,29 +29,29 @@ public class DisableableMenuButton : MenuButton
 	/// </summary>
 	public void SetAlpha(float alpha)
 	{
-		SpriteRenderer[] componentsInChildren = base.GetComponentsInChildren<SpriteRenderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		SpriteRenderer[] spriteRenderers = base.GetComponentsInChildren<SpriteRenderer>();
+		for (int i = 0; i < spriteRenderers.Length; i++)
 		{
-			SpriteRenderer spriteRenderer = componentsInChildren[i];
+			SpriteRenderer spriteRenderer = spriteRenderers[i];
 			Color color = spriteRenderer.color;
 			color.a = alpha;
 			spriteRenderer.color = color;
 		}
-		TextMesh[] componentsInChildren2 = base.GetComponentsInChildren<TextMesh>();
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		TextMesh[] textMeshes = base.GetComponentsInChildren<TextMesh>();
+		for (int j = 0; j < textMeshes.Length; j++)
 		{
-			TextMesh textMesh = componentsInChildren2[j];
-			Color color2 = textMesh.color;
-			color2.a = alpha;
-			textMesh.color = color2;
+			TextMesh textMesh = textMeshes[j];
+			Color color = textMesh.color;
+			color.a = alpha;
+			textMesh.color = color;
 		}
-		TextMeshPro[] componentsInChildren3 = base.GetComponentsInChildren<TextMeshPro>();
-		for (int k = 0; k < componentsInChildren3.Length; k++)
+		TextMeshPro[] textMeshPros = base.GetComponentsInChildren<TextMeshPro>();
+		for (int k = 0; k < textMeshPros.Length; k++)
 		{
-			TextMeshPro textMeshPro = componentsInChildren3[k];
-			Color color3 = textMeshPro.color;
-			color3.a = alpha;
-			textMeshPro.color = color3;
+			TextMeshPro textMeshPro = textMeshPros[k];
+			Color color = textMeshPro.color;
+			color.a = alpha;
+			textMeshPro.color = color;
 		}
 	}
 
