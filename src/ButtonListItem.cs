@@ -57,20 +57,20 @@ public class ButtonListItem : MonoBehaviour
 		});
 		// The id is "T" plus the tier, so tier "3" gives "T3", which is passed to onPressAction.
 		this.itemId = "T" + tier;
-		GameObject gameObject = BossEmblem.Instance.SpawnEmblem(tier, true);
-		gameObject.transform.parent = this.iconRenderer.transform;
+		GameObject emblem = BossEmblem.Instance.SpawnEmblem(tier, true);
+		emblem.transform.parent = this.iconRenderer.transform;
 		// The emblem is turned 180° around y.
-		gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
+		emblem.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 		// The tier "5" emblem uses scale 6000 and height 100; every other tier uses 7000 and 70.
 		if (tier == "5")
 		{
-			gameObject.transform.localScale = Vector3.one * 6000f;
-			gameObject.transform.localPosition = new Vector3(0f, 100f, -40f);
+			emblem.transform.localScale = Vector3.one * 6000f;
+			emblem.transform.localPosition = new Vector3(0f, 100f, -40f);
 		}
 		else
 		{
-			gameObject.transform.localScale = Vector3.one * 7000f;
-			gameObject.transform.localPosition = new Vector3(0f, 70f, -40f);
+			emblem.transform.localScale = Vector3.one * 7000f;
+			emblem.transform.localPosition = new Vector3(0f, 70f, -40f);
 		}
 		this.type = ButtonListItem.Type.FilterTier;
 	}
