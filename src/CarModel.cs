@@ -455,9 +455,9 @@ public class CarModel : MonoBehaviour
         for (int i = 0; i < nitroEffectSlots.Length; i++)
         {
             Transform slot = nitroEffectSlots[i].transform;
-            ParticleSystem obj = CreationHelper.SpawnLocal<ParticleSystem>(NitroPrefabPath, slot, Vector3.zero);
-            obj.transform.localRotation = Quaternion.identity;
-            nitroEffects.Add(obj);
+            ParticleSystem flame = CreationHelper.SpawnLocal<ParticleSystem>(NitroPrefabPath, slot, Vector3.zero);
+            flame.transform.localRotation = Quaternion.identity;
+            nitroEffects.Add(flame);
         }
 
 
@@ -538,9 +538,9 @@ public class CarModel : MonoBehaviour
                         for (int i = 0; i < group.nitroEffectSlots.Length; i++)
                         {
                             Transform slot = group.nitroEffectSlots[i].transform;
-                            ParticleSystem obj = CreationHelper.SpawnLocal<ParticleSystem>(NitroPrefabPath, slot, Vector3.zero);
-                            obj.transform.localRotation = Quaternion.identity;
-                            nitroEffects.Add(obj);
+                            ParticleSystem flame = CreationHelper.SpawnLocal<ParticleSystem>(NitroPrefabPath, slot, Vector3.zero);
+                            flame.transform.localRotation = Quaternion.identity;
+                            nitroEffects.Add(flame);
                         }
                     }
                 }
@@ -799,8 +799,8 @@ public class CarModel : MonoBehaviour
 
         if (!transform.FindChild("BodyGroup"))
         {
-            GameObject obj = new GameObject("BodyGroup");
-            bodyGroup = obj.transform;
+            GameObject bodyGroupObject = new GameObject("BodyGroup");
+            bodyGroup = bodyGroupObject.transform;
             bodyGroup.parent = transform;
             bodyGroup.ResetLocal();
         }
