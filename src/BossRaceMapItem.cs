@@ -19,7 +19,7 @@ public class BossRaceMapItem : RaceMapItem
     public override void SetGrayedOut(bool grayedOut)
     {
         base.SetGrayedOut(grayedOut);
-        if ((bool)emblem)
+        if (emblem)
         {
             emblem.GetComponent<EmblemAnimScript>().gray = grayedOut;
         }

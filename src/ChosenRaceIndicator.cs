@@ -53,7 +53,7 @@ public class ChosenRaceIndicator : MonoBehaviour
 
     private void Update()
     {
-        if ((bool)target)
+        if (target)
         {
             RefreshPosition();
         }

@@ -32,7 +32,7 @@ public class PriceButtonGroup : MonoBehaviour
 	{
 		initialCashPosition = cashButton.transform.localPosition;
 		initialPremiumPosition = premiumButton.transform.localPosition;
-		if ((bool)buyText)
+		if (buyText)
 		{
 			initialBuyText = buyText.transform.localPosition;
 		}
@@ -44,17 +44,17 @@ public class PriceButtonGroup : MonoBehaviour
 		{
 			cashButton.Set(price);
 			cashButton.SetActive(true);
-			if ((bool)orGameobject)
+			if (orGameobject)
 			{
 				orGameobject.SetActive(true);
 			}
 			premiumButton.Set(price);
 			// With both prices, the cash button sits on the pointer and the buy text sits 177.2
 			// units to its left.
-			if ((bool)pointer)
+			if (pointer)
 			{
 				cashButton.transform.position = pointer.position;
-				if ((bool)buyText)
+				if (buyText)
 				{
 					buyText.transform.position = pointer.position - new Vector3(177.2f, 0f, 0f);
 				}
@@ -65,13 +65,13 @@ public class PriceButtonGroup : MonoBehaviour
 		{
 			cashButton.SetFree(string.Empty);
 			cashButton.SetActive(true);
-			if ((bool)pointer)
+			if (pointer)
 			{
 				// With a single price, the button sits 177 units right of the pointer, leaving
 				// room for the buy text at the pointer.
 				cashButton.transform.position = pointer.position + new Vector3(177f, 0f, 0f);
 			}
-			if ((bool)orGameobject)
+			if (orGameobject)
 			{
 				orGameobject.SetActive(false);
 			}
@@ -79,7 +79,7 @@ public class PriceButtonGroup : MonoBehaviour
 		}
 		else
 		{
-			if ((bool)orGameobject)
+			if (orGameobject)
 			{
 				orGameobject.SetActive(false);
 			}
@@ -88,10 +88,10 @@ public class PriceButtonGroup : MonoBehaviour
 				cashButton.Set(price);
 				cashButton.SetActive(true);
 				premiumButton.SetActive(false);
-				if ((bool)pointer)
+				if (pointer)
 				{
 					cashButton.transform.position = pointer.position + new Vector3(177f, 0f, 0f);
-					if ((bool)buyText)
+					if (buyText)
 					{
 						buyText.transform.position = pointer.position;
 					}
@@ -104,7 +104,7 @@ public class PriceButtonGroup : MonoBehaviour
 				premiumButton.Set(price);
 				cashButton.SetActive(false);
 				premiumButton.SetActive(true);
-				if ((bool)buyText && (bool)pointer)
+				if (buyText && pointer)
 				{
 					buyText.transform.position = pointer.position + new Vector3(89.8f, 0f, 0f);
 				}

@@ -104,7 +104,7 @@ public partial class RatingDisplay : MonoBehaviour
 	/// </summary>
 	public void SetAnimated(int ratingFrom, int ratingTo, int newRating)
 	{
-		if ((bool)upgradeGroup)
+		if (upgradeGroup)
 		{
 			upgradeGroup.SetActive(value: true);
 		}

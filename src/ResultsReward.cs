@@ -36,7 +36,7 @@ public class ResultsReward : MonoBehaviour
 	{
 		Vector3 localPosition = icon.localPosition;
 		icon.SetLocalPositionX(localPosition.x + posOffset);
-		if ((bool)divider)
+		if (divider)
 		{
 			divider.SetMaterialAlpha(0f);
 		}
@@ -53,7 +53,7 @@ public class ResultsReward : MonoBehaviour
 		Sequence sequence2 = DOTween.Sequence();
 		sequence2.Append(rewardDisplay.transform.DOScale(localScale * 1.5f, countDuration * 0.75f).SetDelay(delay + 0.5f));
 		sequence2.Append(rewardDisplay.transform.DOScale(localScale, countDuration * 0.25f));
-		if ((bool)divider)
+		if (divider)
 		{
 			// The divider fades in over 0.75 s, starting together with the count.
 			sequence2.Insert(delay + 0.5f, DOTween.To(delegate(float x)
@@ -87,7 +87,7 @@ public class ResultsReward : MonoBehaviour
 	/// </summary>
 	private void RefreshText()
 	{
-		if ((bool)rewardDisplay)
+		if (rewardDisplay)
 		{
 			rewardDisplay.SetText(((int)currentCount).ToString("n0", FormatHelper.numberFormatter));
 		}
@@ -109,11 +109,11 @@ public class ResultsReward : MonoBehaviour
 	/// </summary>
 	private void RefreshIcon()
 	{
-		if ((bool)label)
+		if (label)
 		{
 			label.GetComponent<Renderer>().material.SetFloat("_CutoffX", icon.position.x);
 		}
-		if ((bool)currencyIcon)
+		if (currencyIcon)
 		{
 			currencyIcon.SetActive(currencyIcon.transform.localPosition.x > icon.localPosition.x);
 		}
