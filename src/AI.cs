@@ -39,7 +39,7 @@ public class AI : MonoBehaviour
             this.changeRPMs = this.car.GetPerfectShiftRPMs();
             // Shift points are drawn once, from Helper.GetGaussianRandom around each perfect RPM
             // with skillRange, then truncated to int.
-            for (int i = 0; i < (int)this.changeRPMs.Length; i++)
+            for (int i = 0; i < this.changeRPMs.Length; i++)
             {
                 this.changeRPMs[i] = (int)Helper.GetGaussianRandom((float)this.changeRPMs[i], this.skillRange);
             }
@@ -89,7 +89,7 @@ public class AI : MonoBehaviour
     {
         // Holds revs around the first shift point: throttle while below it, rechecked every 0.25
         // to 0.5 s until RaceStarted cancels it.
-        this.isThrottling = (float)this.car.RPM < (float)this.changeRPMs[0];
+        this.isThrottling = this.car.RPM < (float)this.changeRPMs[0];
         MonoBehExtensions.Invoke(this, new MonoBehExtensions.Task(this.CheckForThrottle), UnityEngine.Random.Range(0.25f, 0.5f));
     }
 }
