@@ -80,10 +80,10 @@ public class CameraLerper : MonoBehaviour
         GameObject lerpCamObject = new GameObject("LerpCam");
         this.newCam = (Camera)lerpCamObject.AddComponent(typeof(Camera));
         this.newCam.CopyFrom(this.cam);
-        this.newCamTransform = ((Component)this.newCam).transform;
-        ((Behaviour)this.newCam).enabled = false;
-        ((Behaviour)this.newCam).enabled = true;
-        ((Behaviour)this.cam).enabled = false;
+        this.newCamTransform = this.newCam.transform;
+        this.newCam.enabled = false;
+        this.newCam.enabled = true;
+        this.cam.enabled = false;
         lerpCamObject.AddComponent<GameCamera>();
         lerpCamObject.AddComponent(typeof(AmplifyColorEffect));
         AmplifyColorEffect colorEffect = (AmplifyColorEffect)lerpCamObject.GetComponent(typeof(AmplifyColorEffect));
@@ -127,7 +127,7 @@ public class CameraLerper : MonoBehaviour
     private void Finish()
     {
         base.enabled = false;
-        ((Behaviour)this.newCam).enabled = false;
+        this.newCam.enabled = false;
         this.newCam.fieldOfView = this.targetCam.fieldOfView;
         // The source camera is snapped to the target pose before onComplete runs, and the copy is
         // destroyed only after the callback.
@@ -137,6 +137,6 @@ public class CameraLerper : MonoBehaviour
         {
             this.onComplete();
         }
-        UnityEngine.Object.Destroy(((Component)this.newCam).gameObject);
+        UnityEngine.Object.Destroy(this.newCam.gameObject);
     }
 }
