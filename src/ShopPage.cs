@@ -18,14 +18,14 @@ public class ShopPage : MonoBehaviour
 	/// </summary>
 	public void InitItems(ShopData.Item[] itemData)
 	{
-		ShopItem[] componentsInChildren = GetComponentsInChildren<ShopItem>(includeInactive: true);
+		ShopItem[] shopItems = GetComponentsInChildren<ShopItem>(includeInactive: true);
 		for (int i = 0; i < itemData.Length; i++)
 		{
-			componentsInChildren[i].Setup(this, itemData[i], roller);
+			shopItems[i].Setup(this, itemData[i], roller);
 		}
 		// The swipe width spans the first to last child in world x, including unconfigured
 		// children.
-		swipe.width = componentsInChildren[componentsInChildren.Length - 1].transform.position.x - componentsInChildren[0].transform.position.x;
+		swipe.width = shopItems[shopItems.Length - 1].transform.position.x - shopItems[0].transform.position.x;
 		roller.Init();
 	}
 
