@@ -50,13 +50,13 @@ public class ResultsReward : MonoBehaviour
 		float countDuration = animTime - 0.5f;
 		DOTween.To(UpdateCount, 0f, reward, countDuration).SetDelay(delay + 0.5f);
 		Vector3 localScale = rewardDisplay.transform.localScale;
-		Sequence sequence2 = DOTween.Sequence();
-		sequence2.Append(rewardDisplay.transform.DOScale(localScale * 1.5f, countDuration * 0.75f).SetDelay(delay + 0.5f));
-		sequence2.Append(rewardDisplay.transform.DOScale(localScale, countDuration * 0.25f));
+		Sequence scaleSequence = DOTween.Sequence();
+		scaleSequence.Append(rewardDisplay.transform.DOScale(localScale * 1.5f, countDuration * 0.75f).SetDelay(delay + 0.5f));
+		scaleSequence.Append(rewardDisplay.transform.DOScale(localScale, countDuration * 0.25f));
 		if (divider)
 		{
 			// The divider fades in over 0.75 s, starting together with the count.
-			sequence2.Insert(delay + 0.5f, DOTween.To(delegate(float x)
+			scaleSequence.Insert(delay + 0.5f, DOTween.To(delegate(float x)
 			{
 				divider.SetMaterialAlpha(x);
 			}, 0f, 1f, 0.75f));
