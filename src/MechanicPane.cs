@@ -189,9 +189,9 @@ public class MechanicPane : Pane
 				}
 				else
 				{
-					Color color2 = this.twitterFuelIcon.color;
-					color2.a = 0.15f;
-					this.twitterFuelIcon.color = color2;
+					Color iconColor = this.twitterFuelIcon.color;
+					iconColor.a = 0.15f;
+					this.twitterFuelIcon.color = iconColor;
 				}
 			}
 			else
