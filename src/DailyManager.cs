@@ -122,7 +122,7 @@ public class DailyManager : MonoBehaviour{
 		if (day > (ClearedDay + 1) || day >= GetMaxStep() || AreAllWon() && CooldownSeconds <= 0) {
 			Reset ();
 		} else {
-			if(day < GetMaxStep() && states[day] == DailyState.Inactive){
+			if(states[day] == DailyState.Inactive){
 				states [day] = DailyState.Active;
 				Save ();
 			}
