@@ -7,6 +7,7 @@ using UnityEngine;
 public class PagedHorizontalRoller : HorizontalRoller
 {
     private Vector2 initialTouchPoint;
+    private int initialPageIndex;
 
     public int currentPageIndex;
     public float pageWidth;
@@ -28,6 +29,7 @@ public class PagedHorizontalRoller : HorizontalRoller
     {
         base.Pressed(touchPoint);
         initialTouchPoint = touchPoint;
+        initialPageIndex = currentPageIndex;
     }
 
     public override void Dragged(Vector2 touchPoint)
@@ -47,14 +49,16 @@ public class PagedHorizontalRoller : HorizontalRoller
             // coordinates.
             currentCoord += (touchPoint.x - lastTouchPoint.x) * 2 * camScale / Screen.width;
 
-            if (currentCoord > GetCurrentElementPosition() + changePageThreshold)
-            {
-                PageChanged(1);
-            }
-
-            if (currentCoord < GetCurrentElementPosition() - changePageThreshold)
+            // One drag turns at most one page, as MapTierList's swipe passes no neighbouring tier.
+            // Later pages lie toward start, so passing the page toward end goes back a page.
+            if (currentPageIndex == initialPageIndex && currentCoord > GetCurrentElementPosition() + changePageThreshold)
             {
                 PageChanged(-1);
+            }
+
+            if (currentPageIndex == initialPageIndex && currentCoord < GetCurrentElementPosition() - changePageThreshold)
+            {
+                PageChanged(1);
             }
 
             lastTouchPoint = touchPoint;
@@ -64,8 +68,10 @@ public class PagedHorizontalRoller : HorizontalRoller
     public override void Released()
     {
         base.Released();
-        float diff = (this.lastTouchPoint - this.initialTouchPoint).x;
-        if (Mathf.Abs(diff) > changePageThreshold)
+        // The drag in roller coordinates, as Dragged measures it; a drag that turned the page
+        // there does not turn it again.
+        float diff = (this.lastTouchPoint - this.initialTouchPoint).x * 2 * camScale / Screen.width;
+        if (currentPageIndex == initialPageIndex && Mathf.Abs(diff) > changePageThreshold)
         {
             // Dragging right (positive diff) goes back a page; left goes forward.
             PageChanged(diff > 0 ? -1 : 1);
