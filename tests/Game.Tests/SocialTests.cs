@@ -23,6 +23,26 @@ public class SocialTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// ResultsPane.ShareAction and PopupLevel.WaitForShare ask ConnectChecker before a share. A build for
+	// another platform than Android must read the engine's reachability, not call the Android plugin.
+	[Fact]
+	public void ShareCheckSeesTheConnectionOutsideAndroid()
+	{
+		GameStart.Ensure();
+		var reach = Application.internetReachability;
+		try
+		{
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Assert.True(ConnectChecker.GetInstance.Connected());
+			Application.internetReachability = NetworkReachability.NotReachable;
+			Assert.False(ConnectChecker.GetInstance.Connected());
+		}
+		finally
+		{
+			Application.internetReachability = reach;
+		}
+	}
+
 	// SocialMedia's own five-second CheckFreeCar poll in the menu: three saved key codes, after the
 	// tutorial, bring the free-car offer; two do not.
 	[Fact]

@@ -5,9 +5,15 @@ namespace MIVEFEN.Connectivity.Internal {
 
 	public class ConnectivityBase : MonoBehaviour {
 		/// <summary>
-		/// The Android implementation is used regardless of platform here.
+		/// Each platform's build uses its own implementation; iOS's serves the others.
 		/// </summary>
+#if UNITY_ANDROID
 		IConnectivity connectivity = new ConnectivitySetterAndroid();
+#elif UNITY_WSA
+		IConnectivity connectivity = new ConnectivitySetterWSA();
+#else
+		IConnectivity connectivity = new ConnectivitySetterIos();
+#endif
 		
 		private static string logTag = "[NotificationsBase] ";
 		
