@@ -16,7 +16,7 @@ public class DailyListItem : ButtonListItem {
     
     Material charPicBaseMaterial;
 
-    SpriteRenderer bustedPic;
+    public SpriteRenderer bustedPic;
     
     Vector3 bustedInitialScale;
     #endregion
@@ -101,7 +101,7 @@ public class DailyListItem : ButtonListItem {
     }
 
     /// <summary>
-    /// bustedPic is never assigned here, so it must be set elsewhere before this is called.
+    /// bustedPic is wired in the prefab, like the other pictures.
     /// </summary>
     public void SetAnimatedBusted()
     {
